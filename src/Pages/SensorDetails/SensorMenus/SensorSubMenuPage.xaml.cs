@@ -1,0 +1,26 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using BralaRa.Models.Sensor;
+using Prism.Forms;
+using BralaRa.Common.Utilities;
+using Xamarin.Forms.Internals;
+using BralaRa.Common.Resources;
+using System.Resources;
+using Prism.Behaviors;
+
+namespace BralaRa.Pages.SensorDetails.SensorMenus
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SensorSubMenuPage : ContentPage
+    {
+        /// <summary>
+        /// No BindingContext is set here; Prism's AutowireViewModel in the XAML attaches the view
+        /// model.
+        /// </summary>
+        public SensorSubMenuPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
