@@ -1,16 +1,50 @@
-using Acr.UserDialogs;
 using BralaRa.Common.Core;
 using BralaRa.Common.Utilities;
 using BralaRa.Model;
+using BralaRa.Pages.Dashboard;
+using BralaRa.Pages.Login;
+using BralaRa.Pages.Menu;
+using BralaRa.Pages.Menu.ContactUs;
+using BralaRa.Pages.Menu.FacilityAlerts;
+using BralaRa.Pages.Menu.FacilityLogBookMessages;
+using BralaRa.Pages.Menu.FacilityMaintenance;
+using BralaRa.Pages.Menu.Settings;
+using BralaRa.Pages.Menu.UserProfile;
+using BralaRa.Pages.SensorDetails.Alerts;
+using BralaRa.Pages.SensorDetails.HistoricalData;
+using BralaRa.Pages.SensorDetails.LabValue;
+using BralaRa.Pages.SensorDetails.LogBook;
+using BralaRa.Pages.SensorDetails.Maintenance;
+using BralaRa.Pages.SensorDetails.Reminders;
+using BralaRa.Pages.SensorDetails.SensorMenus;
+using BralaRa.Pages.SensorDetails.SensorSettings;
+using BralaRa.Pages.SensorDetails.ShareSensorData;
+using BralaRa.Pages.SensorDetails.SuggestedMaintenance;
+using BralaRa.Pages.SensorDetails.ThresholdAlarms;
+using BralaRa.ViewModels.Dashboard;
+using BralaRa.ViewModels.Login;
+using BralaRa.ViewModels.Menu.ContactUs;
+using BralaRa.ViewModels.Menu.FacilityAlerts;
+using BralaRa.ViewModels.Menu.FacilityLogBookMessages;
+using BralaRa.ViewModels.Menu.FacilityMaintenance;
+using BralaRa.ViewModels.Menu.Settings;
+using BralaRa.ViewModels.Menu.UserProfile;
+using BralaRa.ViewModels.SensorDetails;
+using BralaRa.ViewModels.SensorDetails.HistoricalData;
+using BralaRa.ViewModels.SensorDetails.LabValue;
+using BralaRa.ViewModels.SensorDetails.LogBookData;
+using BralaRa.ViewModels.SensorDetails.Reminders;
+using BralaRa.ViewModels.SensorDetails.SensorSettings;
+using BralaRa.ViewModels.SensorDetails.ThresholdAlarms;
 using BralaRa.Services;
 using BralaRa.Services.Database;
-using BralaRa.ViewModels.PopUp;
 using BralaRa.Views;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using Prism;
+using Prism.Ioc;
 using Prism.Navigation;
 using Prism.Unity;
 using System;
@@ -67,6 +101,53 @@ namespace BralaRa
 			{
 				System.Diagnostics.Debug.WriteLine(exception);
 			}
+		}
+
+		protected override void RegisterTypes(IContainerRegistry containerRegistry)
+		{
+			containerRegistry.RegisterForNavigation<NavigationPage>();
+			containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
+			containerRegistry.RegisterForNavigation<CustomerInactivePage, CustomerInactivePageViewModel>();
+			containerRegistry.RegisterForNavigation<CustomerNotAllowedPage, CustomerNotAllowedPageViewModel>();
+			containerRegistry.RegisterForNavigation<CustomerNotAuthorizedPage, CustomerNotAuthorizedPageViewModel>();
+			containerRegistry.RegisterForNavigation<BralaRaMasterDetailPage>();
+			containerRegistry.RegisterForNavigation<LiveDataPage, LiveDataPageViewModel>();
+			containerRegistry.RegisterForNavigation<ContactUsMenuPage, ContactUsMenuPageViewModel>();
+			containerRegistry.RegisterForNavigation<FacilityAlertsListPage, FacilityAlertsListPageViewModel>();
+			containerRegistry.RegisterForNavigation<FacilityAlertDetailPage, FacilityAlertDetailPageViewModel>();
+			containerRegistry.RegisterForNavigation<FacilityLogBookMessageListingPage, FacilityLogBookMessageListingPageViewModel>();
+			containerRegistry.RegisterForNavigation<FacilityLogBookMessageDetailPage, FacilityLogBookMessageDetailPageViewModel>();
+			containerRegistry.RegisterForNavigation<LogbookCollectionViewPage, LogbookCollectionViewPageViewModel>();
+			containerRegistry.RegisterForNavigation<FacilityMaintenanceListPage, FacilityMaintenanceListPageViewModel>();
+			containerRegistry.RegisterForNavigation<FacilityMaintenanceDetailPage, FacilityMaintenanceDetailPageViewModel>();
+			containerRegistry.RegisterForNavigation<AppSettingsPage, AppSettingsPageViewModel>();
+			containerRegistry.RegisterForNavigation<NotificationSettingPage, NotificationSettingsPageViewModel>();
+			containerRegistry.RegisterForNavigation<UnitSettingsPage, UnitSettingsPageViewModel>();
+			containerRegistry.RegisterForNavigation<CustomerProfilePage>();
+			containerRegistry.RegisterForNavigation<EditCustomerProfilePage, EditCustomerProfilePageViewModel>();
+			containerRegistry.RegisterForNavigation<SensorSubMenuPage, SensorSubMenuPageViewModel>();
+			containerRegistry.RegisterForNavigation<SensorSettingsPage, SensorSettingsPageViewModel>();
+			containerRegistry.RegisterForNavigation<LogBookListPage, LogBookListPageViewModel>();
+			containerRegistry.RegisterForNavigation<LogBookDetailPage, LogBookDetailPageViewModel>();
+			containerRegistry.RegisterForNavigation<CompareParameterHistoricalDataPage, CompareParameterHistoricalDataPageViewModel>();
+			containerRegistry.RegisterForNavigation<AlertsListPage>();
+			containerRegistry.RegisterForNavigation<AlertsDetailPage>();
+			containerRegistry.RegisterForNavigation<AddNewMaintenancePage>();
+			containerRegistry.RegisterForNavigation<AllMaintenanceListPage>();
+			containerRegistry.RegisterForNavigation<MaintenanceDetailPage>();
+			containerRegistry.RegisterForNavigation<AddNewReminderPage, AddNewReminderPageViewModel>();
+			containerRegistry.RegisterForNavigation<RemindersDetailPage>();
+			containerRegistry.RegisterForNavigation<ReminderNotificationPage, ReminderNotificationPageViewModel>();
+			containerRegistry.RegisterForNavigation<AddNewLabValuePage, AddNewLabValuePageViewModel>();
+			containerRegistry.RegisterForNavigation<LabValueListPage>();
+			containerRegistry.RegisterForNavigation<LabValueDetailPage>();
+			containerRegistry.RegisterForNavigation<ThresholdAlarmsListPage>();
+			containerRegistry.RegisterForNavigation<ThresholdAlarmsDetailPage>();
+			containerRegistry.RegisterForNavigation<AddNewThresholdAlarmPage>();
+			containerRegistry.RegisterForNavigation<ActivePastAlarmTabbedPage, ActivePastAlarmTabbedPageVM>();
+			containerRegistry.RegisterForNavigation<ShareSensorDataPage>();
+			containerRegistry.RegisterForNavigation<SuggestedMaintenanceListPage>();
+			containerRegistry.RegisterForNavigation<SuggestedMaintenanceDetailPage>();
 		}
 
 		private async void NavigateToDetailsPage()

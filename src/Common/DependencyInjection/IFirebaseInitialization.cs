@@ -1,4 +1,3 @@
-using BralaRa.Services.Logger;
 using System.Threading.Tasks;
 
 namespace BralaRa.Common.DependencyInjection

@@ -1,13 +1,12 @@
 namespace BralaRa.ViewModels.Dashboard
 {
-    using BralaRa.Common.Core.GlobalVariables;
+    using BralaRa.Common.Core;
+    using static BralaRa.Common.Core.GlobalVariables;
     using BralaRa.Services.ModuleServices.Dashboard;
     using BralaRa.Model;
-    using BralaRa.Base.ViewModels;
     using BralaRa.Common.SharedResources;
     using BralaRa.Common.Utilities;
     using Prism.Navigation;
-    using Rg.Plugins.Popup.Services;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
@@ -20,7 +19,6 @@ namespace BralaRa.ViewModels.Dashboard
     using Prism.Commands;
     using BralaRa.Services;
     using Xamarin.Essentials;
-    using BralaRa.Common.Controls.Popups;
     using Xamarin.Forms;
     using System.Windows;
 

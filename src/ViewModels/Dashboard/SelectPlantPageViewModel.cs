@@ -1,10 +1,7 @@
-using BralaRa.Common.CoreEntities;
 using BralaRa.Common.Core;
-using BralaRa.Common.DependencyUtils;
 using BralaRa.Common.SharedResources;
 using BralaRa.Common.Utilities;
 using BralaRa.Model;
-using BralaRa.Model.Feedback;
 using BralaRa.Services;
 using Newtonsoft.Json;
 using Prism.Commands;

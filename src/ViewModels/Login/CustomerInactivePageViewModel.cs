@@ -1,6 +1,5 @@
 using BralaRa.Common.DependencyInjection;
 using BralaRa.Common.Utilities;
-using BralaRa.Interfaces;
 using BralaRa.Model;
 using Prism.Navigation;
 using Prism.Services;

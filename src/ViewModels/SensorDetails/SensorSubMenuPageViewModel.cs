@@ -1,7 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using BralaRa.Common.Core.GlobalVariables;
+using static BralaRa.Common.Core.GlobalVariables;
 using BralaRa.Common.SharedResources;
 using BralaRa.Common.Utilities;
 using BralaRa.Model;

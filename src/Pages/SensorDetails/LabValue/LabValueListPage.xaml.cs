@@ -1,5 +1,3 @@
-using BralaRa.Common.Interfaces;
-using BralaRa.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

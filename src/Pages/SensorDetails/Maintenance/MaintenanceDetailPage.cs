@@ -1,5 +1,4 @@
 using BralaRa.Common.Utilities;
-using BralaRa.Resources.I18N;
 using BralaRa.Views.ExtendedViews;
 using Xamarin.Forms;
 

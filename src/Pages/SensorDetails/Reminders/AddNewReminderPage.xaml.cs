@@ -1,4 +1,3 @@
-using BralaRa.Common.Mvvm.Validation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

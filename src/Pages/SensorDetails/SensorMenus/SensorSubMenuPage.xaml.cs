@@ -1,11 +1,8 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using BralaRa.Models.Sensor;
-using Prism.Forms;
 using BralaRa.Common.Utilities;
 using Xamarin.Forms.Internals;
-using BralaRa.Common.Resources;
 using System.Resources;
 using Prism.Behaviors;
 

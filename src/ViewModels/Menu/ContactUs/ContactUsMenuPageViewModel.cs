@@ -1,5 +1,4 @@
 using BralaRa.Common.Utilities;
-using BralaRa.Interfaces;
 using BralaRa.Model;
 using Prism.Commands;
 using Prism.Navigation;

@@ -1,5 +1,4 @@
 using BralaRa.Common.Core;
-using BralaRa.Common.Models;
 using BralaRa.Common.SharedResources;
 using BralaRa.Common.Utilities;
 using BralaRa.Model;

@@ -13,7 +13,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using BralaRa.Common.Models;
 
 namespace BralaRa.ViewModels.Menu.FacilityAlerts
 {

@@ -12,15 +12,12 @@ using System.Windows.Input;
 using Xamarin.Forms;
 using Polly;
 using System.Net.Http;
-using WebAPIAccessConsole.Services;
 using Xamarin.Essentials;
 using BralaRa.Common.Core;
 using BralaRa.Common.Utilities;
 using BralaRa.Services;
 using BralaRa.Model;
 using BralaRa.Common.SharedResources;
-using Rg.Plugins.Popup.Services;
-using BralaRa.Common.CommonControls.Popups;
 
 namespace BralaRa.ViewModels.Menu.FacilityLogBookMessages
 {

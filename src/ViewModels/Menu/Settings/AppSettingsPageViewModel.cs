@@ -1,13 +1,9 @@
-using BralaRa.Common.Resources.LanguageResources;
 using BralaRa.Common.SharedResources;
 using BralaRa.Common.Utilities;
-using BralaRa.Helpers;
-using BralaRa.Interfaces;
 using BralaRa.Model;
 using BralaRa.Pages.Menu.Settings;
 using BralaRa.Services;
 using Newtonsoft.Json;
-using Prism.AppModel;
 using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;

@@ -1,12 +1,10 @@
 using BralaRa.Common.Core;
-using BralaRa.Common.Resources.LanguageResources;
 using BralaRa.Common.SharedResources;
 using BralaRa.Common.Utilities;
 using BralaRa.Model;
 using BralaRa.Pages.Menu.Settings;
 using BralaRa.Services;
 using Newtonsoft.Json;
-using Prism.AppModel;
 using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;

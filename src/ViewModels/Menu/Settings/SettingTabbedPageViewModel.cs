@@ -1,6 +1,5 @@
 using BralaRa.Common.Core;
 using BralaRa.Common.SharedResources;
-using Prism.AppModel;
 using Prism.Navigation;
 
 namespace BralaRa.ViewModels.Menu.Settings

@@ -1,4 +1,3 @@
-using Microsoft.AppCenter.Utils;
 using Newtonsoft.Json;
 using OxyPlot;
 using Prism.Navigation;

@@ -1,12 +1,9 @@
 using BralaRa.Common.Core;
-using BralaRa.Common.Resources.LanguageResources;
 using BralaRa.Common.SharedResources;
 using BralaRa.Common.Utilities;
-using BralaRa.Helpers;
 using BralaRa.Model;
 using BralaRa.Pages.Menu.UserProfile;
 using BralaRa.Services;
-using Prism.AppModel;
 using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
@@ -18,7 +15,6 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Prism.Services.Dialogs;
 using Xamarin.Forms.Internals;
 
 namespace BralaRa.ViewModels.Menu.UserProfile

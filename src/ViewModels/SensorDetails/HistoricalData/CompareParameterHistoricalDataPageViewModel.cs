@@ -1,4 +1,4 @@
-using BralaRa.Common.Core.GlobalVariables;
+using static BralaRa.Common.Core.GlobalVariables;
 using BralaRa.Common.SharedResources;
 using BralaRa.Common.Utilities;
 using BralaRa.Model;

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using BralaRa.Common.Core;
 using BralaRa.Common.SharedResources;
 using BralaRa.Common.Utilities;
-using BralaRa.Interfaces;
 using BralaRa.Model;
 using BralaRa.Services;
 using IdentityModel;

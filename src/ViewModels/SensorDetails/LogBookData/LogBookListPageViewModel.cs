@@ -1,14 +1,9 @@
 using BralaRa.Common.Core;
-using BralaRa.Common.DataAccess;
-using BralaRa.Common.DataAccess.AppDatabaseRepository;
 using BralaRa.Common.SharedResources;
 using BralaRa.Common.Utilities;
-using BralaRa.IMPLMessages;
-using BralaRa.Interfaces;
 using BralaRa.Model;
 using BralaRa.Services;
 using BralaRa.Views;
-using BralaRa.Views.SensorDetails.LogBookData;
 using IdentityModel;
 using Newtonsoft.Json;
 using Prism.Commands;

@@ -3,7 +3,6 @@ using BralaRa.Common.SharedResources;
 using BralaRa.Common.Utilities;
 using BralaRa.Model;
 using BralaRa.Services;
-using BralaRa.View.Sensor;
 using BralaRa.Views;
 using Prism.Commands;
 using Prism.Navigation;

@@ -1,0 +1,31 @@
+// Part of the phone stand-in: Firebase messaging on the phone — the device token and the subscription state.
+using BralaRa.Common.DependencyInjection;
+using Xamarin.Essentials;
+
+namespace PhoneHost
+{
+    public sealed class FirebaseStandIn : IFirebaseInitialization
+    {
+        /// <summary>Whether the device is subscribed to messages (the last Subscribe/UnScubscribe).</summary>
+        public static bool Subscribed { get; private set; }
+
+        /// <summary>At start, as the messaging service does: the device gets a token, kept in "fcmToken".</summary>
+        public static void EnsureToken()
+        {
+            if (SecureStorage.GetAsync("fcmToken").Result == null)
+                SecureStorage.SetAsync("fcmToken", "phone-" + Guid.NewGuid().ToString("N")).Wait();
+        }
+
+        public Task Subscribe()
+        {
+            Subscribed = true;
+            return Task.CompletedTask;
+        }
+
+        public Task UnScubscribe()
+        {
+            Subscribed = false;
+            return Task.CompletedTask;
+        }
+    }
+}
