@@ -57,6 +57,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static BralaRa.Common.Core.GlobalVariables;
 
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
+
 namespace BralaRa
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
