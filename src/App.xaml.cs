@@ -23,6 +23,7 @@ using BralaRa.Pages.SensorDetails.SuggestedMaintenance;
 using BralaRa.Pages.SensorDetails.ThresholdAlarms;
 using BralaRa.ViewModels.Dashboard;
 using BralaRa.ViewModels.Login;
+using BralaRa.ViewModels.Menu;
 using BralaRa.ViewModels.Menu.ContactUs;
 using BralaRa.ViewModels.Menu.FacilityAlerts;
 using BralaRa.ViewModels.Menu.FacilityLogBookMessages;
@@ -112,7 +113,7 @@ namespace BralaRa
 			containerRegistry.RegisterForNavigation<CustomerInactivePage, CustomerInactivePageViewModel>();
 			containerRegistry.RegisterForNavigation<CustomerNotAllowedPage, CustomerNotAllowedPageViewModel>();
 			containerRegistry.RegisterForNavigation<CustomerNotAuthorizedPage, CustomerNotAuthorizedPageViewModel>();
-			containerRegistry.RegisterForNavigation<BralaRaMasterDetailPage>();
+			containerRegistry.RegisterForNavigation<BralaRaMasterDetailPage, BralaRaMasterDetailPageViewModel>();
 			containerRegistry.RegisterForNavigation<LiveDataPage, LiveDataPageViewModel>();
 			containerRegistry.RegisterForNavigation<ContactUsMenuPage, ContactUsMenuPageViewModel>();
 			containerRegistry.RegisterForNavigation<FacilityAlertsListPage, FacilityAlertsListPageViewModel>();

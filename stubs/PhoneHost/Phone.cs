@@ -169,11 +169,19 @@ namespace PhoneHost
         static IEnumerable<string> SheetButtons(ActionSheetArguments sheet) =>
             new[] { sheet.Destruction }.Concat(sheet.Buttons ?? Enumerable.Empty<string>()).Append(sheet.Cancel).Where(b => b != null);
 
-        /// <summary>Sends Appearing/Disappearing as the shown pages change, as the platform does when it shows a page.</summary>
+        /// <summary>As the platform does when it shows pages: marks them rendered (IsPlatformEnabled, which lets their alerts
+        /// through) and sends Appearing/Disappearing as the shown pages change.</summary>
         void UpdateShownPages()
         {
+            if (App?.MainPage == null || XfApplication.Current != App) return;
+            foreach (var root in App.MainPage.Navigation.ModalStack.Prepend(App.MainPage))
+                for (var page = root; page != null; page = PhoneHost.Screen.Inner(page))
+                {
+                    page.IsPlatformEnabled = true;
+                    if (page is FlyoutPage f && f.Flyout != null) f.Flyout.IsPlatformEnabled = true;
+                }
             var now = new List<Page>();
-            for (var page = Xamarin.Forms.Application.Current == App ? PhoneHost.Screen.Top(App) : null; page != null; page = PhoneHost.Screen.Inner(page))
+            for (var page = PhoneHost.Screen.Top(App); page != null; page = PhoneHost.Screen.Inner(page))
             {
                 now.Add(page);
                 if (page is FlyoutPage flyout && flyout.IsPresented) now.Add(flyout.Flyout);
