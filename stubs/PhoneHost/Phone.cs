@@ -174,7 +174,7 @@ namespace PhoneHost
         void UpdateShownPages()
         {
             if (App?.MainPage == null || XfApplication.Current != App) return;
-            foreach (var root in App.MainPage.Navigation.ModalStack.Prepend(App.MainPage))
+            foreach (var root in Enumerable.Prepend(App.MainPage.Navigation.ModalStack, App.MainPage))
                 for (var page = root; page != null; page = PhoneHost.Screen.Inner(page))
                 {
                     page.IsPlatformEnabled = true;
@@ -204,6 +204,9 @@ namespace PhoneHost
         {
             try
             {
+                lock (gate)
+                    if (dialogs.Count > 0 && verb != "answer" && verb != "back" && verb != "network")
+                        return "an alert is open: answer BUTTON, or back";
                 switch (verb)
                 {
                     case "tap": return Tap(Target(parts));
@@ -390,7 +393,6 @@ namespace PhoneHost
             {
                 case ListView list:
                     if (!list.IsPullToRefreshEnabled || !list.RefreshAllowed) return "that list does not refresh";
-                    list.IsRefreshing = true;
                     list.SendRefreshing();
                     return null;
                 case RefreshView refresh:

@@ -39,27 +39,25 @@ namespace PhoneHost
             _ => null,
         };
 
-        public static Page Leaf(Page page)
-        {
-            while (Inner(page) is Page inner) page = inner;
-            return page;
-        }
-
         public List<string> Draw(Application app)
         {
             lines = new List<string>();
             Targets.Clear();
             var top = Top(app);
             if (top == null) { Line("(blank screen)"); return lines; }
-            var leaf = Leaf(top);
-            var navigation = leaf.Parent as NavigationPage;
-            var back = navigation != null && navigation.Navigation.NavigationStack.Count > 1 || top != app.MainPage;
-            Line($"== {(back ? "< " : "")}{leaf.Title ?? ""} ({leaf.GetType().Name}) ==");
-            var menuOpen = Chain(top).OfType<FlyoutPage>().Any(f => f.IsPresented);
-            if (navigation != null && !menuOpen && NavigationPage.GetTitleView(leaf) is View titleView) View(titleView);
-            foreach (var page in Chain(top))
-                foreach (var item in page.ToolbarItems.Where(i => i.IsEnabled))
+            // The title bar shows the page that a NavigationPage shows (e.g. a TabbedPage), else the page itself.
+            var chain = Chain(top).ToList();
+            var navigation = chain.OfType<NavigationPage>().LastOrDefault();
+            var titled = navigation?.CurrentPage ?? chain[^1];
+            var back = navigation?.Navigation.NavigationStack.Count > 1 || top != app.MainPage;
+            var types = string.Join("/", chain.SkipWhile(p => p != titled).Select(p => p.GetType().Name));
+            Line($"== {(back ? "< " : "")}{titled.Title ?? ""} ({types}) ==");
+            if (!chain.OfType<FlyoutPage>().Any(f => f.IsPresented))
+            {
+                if (navigation != null && NavigationPage.GetTitleView(titled) is View titleView) View(titleView);
+                foreach (var item in chain.SelectMany(p => p.ToolbarItems).Where(i => i.IsEnabled))
                     Line($"[{Add(new Touchable(item))}] toolbar: {item.Text}");
+            }
             Page(top);
             return lines;
         }
