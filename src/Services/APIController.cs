@@ -305,6 +305,38 @@ namespace BralaRa.Services
 
         #endregion
 
+        #region Threshold alarms
+
+        /// <summary>The threshold alarms defined on the sensor; null on failure.</summary>
+        public async Task<List<ThresholdAlarm>> GetAllThresholdAlarmsAsync(string equipmentIotId)
+        {
+            var response = await AuthGetAsync<ApiResponse<List<ThresholdAlarm>>>($"api/sensors/{Esc(equipmentIotId)}/thresholds");
+            return response == null ? null : response.Data ?? new List<ThresholdAlarm>();
+        }
+
+        /// <summary>Stores a new threshold alarm on alarm.EquipmentIotId.</summary>
+        public async Task<bool> CreateThresholdAlarmAsync(ThresholdAlarm alarm)
+        {
+            if (alarm == null)
+                return false;
+            var response = await AuthSendAsync<ThresholdAlarm, ApiResponse<ThresholdAlarm>>("POST", $"api/sensors/{Esc(alarm.EquipmentIotId)}/thresholds", alarm);
+            return response?.Data != null;
+        }
+
+        /// <summary>Replaces the threshold alarm alarm.ThresholdAlarmId with the one given.</summary>
+        public async Task<bool> UpdateThresholdAlarmAsync(ThresholdAlarm alarm)
+        {
+            if (alarm == null)
+                return false;
+            var response = await AuthSendAsync<ThresholdAlarm, ApiResponse<ThresholdAlarm>>("PUT", $"api/thresholds/{alarm.ThresholdAlarmId}", alarm);
+            return response?.Data != null;
+        }
+
+        public Task<bool> DeleteThresholdAlarmAsync(string thresholdAlarmId) =>
+            AuthDeleteAsync(string.IsNullOrEmpty(thresholdAlarmId) ? null : $"api/thresholds/{Esc(thresholdAlarmId)}");
+
+        #endregion
+
         #region Profile and settings
 
         /// <summary>The user's profile; null on failure.</summary>

@@ -1,5 +1,6 @@
 // Part of the phone stand-in: the phone itself — starts the app, sends it its lifecycle, takes typed touches, shows the screen.
 using System.Globalization;
+using System.Reflection;
 using Acr.UserDialogs;
 using BralaRa.Common.Core;
 using BralaRa.Common.SharedResources;
@@ -66,6 +67,7 @@ namespace PhoneHost
                     File.Delete(file);
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.CurrentCulture =
                 CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+            if (Connectivity.NetworkAccess != NetworkAccess.Internet) Connectivity.SetNetworkAccess(NetworkAccess.Internet);
             HttpWatch.Start();
             new PhonePlatform(queue, text => Notice("opened: " + text)).Install();
             DependencyService.Register<BralaRa.Common.DependencyInjection.IAuth0Service, SignInStandIn>();
@@ -107,6 +109,7 @@ namespace PhoneHost
         /// <summary>Runs one typed touch, lets the phone work until it is idle and returns the screen.</summary>
         public string Do(string command)
         {
+            if (App == null) return "? the phone has not been started";
             lock (gate) notices.Clear();
             screen.Draw(App);   // numbers refer to what is on the screen now
             var parts = (command ?? "").Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
@@ -138,6 +141,8 @@ namespace PhoneHost
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
             UserDialogs.Shown -= OnDialogShown;
             PhoneActions.Opened -= OnOpened;
+            // The app's process ends with the phone: what it subscribed to the device's network state goes with it.
+            typeof(Connectivity).GetField(nameof(Connectivity.ConnectivityChanged), BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
         }
 
         /// <summary>Runs the action on the main thread, then pumps until idle.</summary>
@@ -210,7 +215,7 @@ namespace PhoneHost
                 switch (verb)
                 {
                     case "tap": return Tap(Target(parts));
-                    case "type": return Type(Target(parts).Element, parts.Length > 2 ? parts[2] : "");
+                    case "type": return Type(Target(parts).Element, parts.Length > 2 ? parts[2].TrimStart() : "");
                     case "pick": return Pick(Target(parts).Element, parts.Length > 2 ? parts[2].Trim() : "");
                     case "toggle": return Toggle(Target(parts).Element);
                     case "date": return SetDate(Target(parts).Element, parts.Length > 2 ? parts[2].Trim() : "");
@@ -224,6 +229,7 @@ namespace PhoneHost
                     case "network" when parts.Length == 2 && (parts[1] == "on" || parts[1] == "off"):
                         Connectivity.SetNetworkAccess(parts[1] == "on" ? NetworkAccess.Internet : NetworkAccess.None);
                         return null;
+                    case "quit": return null;
                     default: return Help;
                 }
             }

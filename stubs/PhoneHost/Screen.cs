@@ -51,7 +51,7 @@ namespace PhoneHost
             var titled = navigation?.CurrentPage ?? chain[^1];
             var back = navigation?.Navigation.NavigationStack.Count > 1 || top != app.MainPage;
             var types = string.Join("/", chain.SkipWhile(p => p != titled).Select(p => p.GetType().Name));
-            Line($"== {(back ? "< " : "")}{titled.Title ?? ""} ({types}) ==");
+            Line($"== {(back ? "< " : "")}{(string.IsNullOrWhiteSpace(titled.Title) ? "" : titled.Title + " ")}({types}) ==");
             if (!chain.OfType<FlyoutPage>().Any(f => f.IsPresented))
             {
                 if (navigation != null && NavigationPage.GetTitleView(titled) is View titleView) View(titleView);
@@ -103,12 +103,19 @@ namespace PhoneHost
             var pull = view is RefreshView || view.GestureRecognizers.OfType<SwipeGestureRecognizer>().Any(s => s.Direction.HasFlag(SwipeDirection.Down));
             if (!tappable && !pull) { Content(view); return; }
             var number = Add(new Touchable(view));
-            var tag = $"[{number}] " + (pull ? "(pull to refresh) " : "");
             var start = lines.Count;
             Content(view);
-            if (lines.Count == start) lines.Add(indent + tag + (tappable ? "(tap)" : ""));
-            else if (lines[start].TrimStart().StartsWith("[")) lines.Insert(start, indent + tag + (tappable ? "(tap)" : ""));
-            else lines[start] = indent + tag + lines[start].Substring(indent.Length);
+            Number(start, $"[{number}]" + (pull ? " (pull to refresh)" : ""), tappable ? "(tap)" : "");
+        }
+
+        /// <summary>Puts the number (tag) before the first line drawn since start; on a line of its own when that line has a
+        /// number already (so a line holds at most one number, at its start) or nothing was drawn.</summary>
+        void Number(int start, string tag, string alone)
+        {
+            var own = (indent + tag + " " + alone).TrimEnd();
+            if (lines.Count == start) lines.Add(own);
+            else if (lines[start].Substring(indent.Length).StartsWith("[")) lines.Insert(start, own);
+            else lines[start] = indent + tag + " " + lines[start].Substring(indent.Length);
         }
 
         void Content(View view)
@@ -173,9 +180,15 @@ namespace PhoneHost
                 case DataGrid grid:
                     Grid(grid);
                     break;
+                case StackLayout stack when stack.Orientation == StackOrientation.Horizontal:
+                    Row(() => { foreach (var child in stack.Children.ToList()) View(child); });
+                    break;
+                case Grid grid:
+                    foreach (var row in grid.Children.ToList().GroupBy(Xamarin.Forms.Grid.GetRow).OrderBy(r => r.Key))
+                        Row(() => { foreach (var child in row.OrderBy(Xamarin.Forms.Grid.GetColumn)) View(child); });
+                    break;
                 case Layout<View> layout:
-                    var children = layout is Grid ? layout.Children.OrderBy(Xamarin.Forms.Grid.GetRow).ThenBy(Xamarin.Forms.Grid.GetColumn) : (IEnumerable<View>)layout.Children;
-                    foreach (var child in children.ToList()) View(child);
+                    foreach (var child in layout.Children.ToList()) View(child);
                     break;
                 default:
                     foreach (var child in ((IElementController)view).LogicalChildren.OfType<View>().ToList()) View(child);
@@ -202,14 +215,25 @@ namespace PhoneHost
             try { draw(); } finally { indent = outer; }
         }
 
-        /// <summary>Draws an item numbered: the number goes before the first line of what it draws.</summary>
+        /// <summary>Draws side-by-side content (a row, a list item) on one line, "a | b | c", unless it holds a nested list or
+        /// more than one numbered element.</summary>
+        void Row(Action draw)
+        {
+            var start = lines.Count;
+            draw();
+            var drawn = lines.Skip(start).Select(l => l.Substring(indent.Length)).ToList();
+            if (drawn.Count < 2 || drawn.Any(l => l.StartsWith(" ")) || drawn.Skip(1).Any(l => l.StartsWith("["))) return;
+            lines.RemoveRange(start, drawn.Count);
+            Line(string.Join(" | ", drawn));
+        }
+
+        /// <summary>Draws an item numbered, on one line: the number goes before what it draws.</summary>
         void Item(Touchable touchable, Action draw)
         {
             var number = Add(touchable);
             var start = lines.Count;
-            draw();
-            if (lines.Count == start) Line($"[{number}] (item)");
-            else lines[start] = indent + $"[{number}] " + lines[start].Substring(indent.Length);
+            Row(draw);
+            Number(start, $"[{number}]", "(item)");
         }
 
         void HeaderOrFooter(object content)
@@ -231,7 +255,7 @@ namespace PhoneHost
                     {
                         var group = templated.GetGroup(g);
                         var start = lines.Count;
-                        Cell(group.HeaderContent);
+                        Row(() => Cell(group.HeaderContent));
                         if (lines.Count > start) lines[start] = indent + "-- " + lines[start].Substring(indent.Length).Trim() + " --";
                         for (var i = 0; i < group.Count; i++)
                         {

@@ -231,7 +231,7 @@ namespace Prism.Navigation
         }
 
         /// <summary>OnNavigatedFrom on the view models of the page left, OnNavigatedTo on those of the page entered
-        /// (a container page's own and its visible child's).</summary>
+        /// (a container page's own and its visible child's, each once).</summary>
         static void Notify(Page from, Page to, INavigationParameters parameters)
         {
             foreach (var aware in ViewModels(from).OfType<INavigationAware>())
@@ -245,7 +245,8 @@ namespace Prism.Navigation
             var viewModels = new List<object>();
             while (page != null)
             {
-                if (page.BindingContext != null && !viewModels.Contains(page.BindingContext))
+                // A BindingContext inherited from the parent (a NavigationPage in a master-detail page, a tab) is not the page's own.
+                if (page.BindingContext != null && page.BindingContext != page.Parent?.BindingContext && !viewModels.Contains(page.BindingContext))
                     viewModels.Add(page.BindingContext);
                 page = page is NavigationPage navigationPage ? navigationPage.CurrentPage
                     : page is MasterDetailPage masterDetail ? masterDetail.Detail

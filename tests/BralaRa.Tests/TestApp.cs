@@ -30,17 +30,30 @@ namespace BralaRa.Tests
 
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "bralara-tests", Guid.NewGuid().ToString("N"));
 
-        public Phone Phone { get; }
+        public Phone Phone { get; private set; }
         public string Screen { get; private set; }
+        public string DataFolder => _folder;
 
         private TestApp(string reminderNotificationJson)
         {
             Directory.CreateDirectory(_folder);
             Environment.SetEnvironmentVariable("BRALARA_API_URL", ApiUrl.Value);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", _folder);
-            Phone = new Phone(new PhoneOptions { ResetStorage = true, StoragePath = Path.Combine(_folder, "secure-storage.json"), ReminderNotificationJson = reminderNotificationJson });
+            Launch(true, reminderNotificationJson);
+        }
+
+        private void Launch(bool reset, string reminderNotificationJson = null)
+        {
+            Phone = new Phone(new PhoneOptions { ResetStorage = reset, StoragePath = Path.Combine(_folder, "secure-storage.json"), ReminderNotificationJson = reminderNotificationJson });
             Phone.Start();
             Screen = Phone.Screen();
+        }
+
+        /// <summary>Closes the app and starts it again with what it stored.</summary>
+        public void Restart()
+        {
+            Phone.Dispose();
+            Launch(false);
         }
 
         /// <summary>A first start: nothing stored, the login page.</summary>

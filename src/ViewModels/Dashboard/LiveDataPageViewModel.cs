@@ -238,7 +238,7 @@ namespace BralaRa.ViewModels.Dashboard
                 StorageContainer.Instance.newliveValue = liveValueSelected;
                 StorageContainer.Instance.selectedSensorModelName = liveValueSelected.SensorModelName;
                 StorageContainer.Instance.selectedSensorName = liveValueSelected.SensorName;
-                StorageContainer.Instance.selectedSensorModelName = liveValueSelected.SensorSerialNumber;
+                StorageContainer.Instance.selectedSensorSerialNumber = liveValueSelected.SensorSerialNumber;
                 // The plant name is read from storage rather than from Plantname, so it is the
                 // name last saved by plant selection.
                 StorageContainer.Instance.selectedPlantName = await SecureStorage.GetAsync("PlantName");

@@ -906,10 +906,10 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                 if (tabularDataSelectedSensor.Values != null)
                 {
                     dataPoints = tabularDataSelectedSensor.Values;
-                    string temp = "";
-                    // Walks from the last row down to index 1, so row 0 is never read.
-                    for (int i = dataPoints.Count - 1; i > 0; i--)
+                    // Walks from the last row down to row 0.
+                    for (int i = dataPoints.Count - 1; i >= 0; i--)
                     {
+                        string temp = "";
                         if (!string.IsNullOrEmpty(dataPoints[i][0]))
                         {
                             if (!string.IsNullOrEmpty(dataPoints[i][1]))
@@ -925,9 +925,8 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                                     temp = dataPoints[i][1];
                                 }
                             }
-                            // temp lives outside the loop, so a row with an empty value repeats
-                            // the previous row's value. Rows whose timestamp does not parse are
-                            // dropped.
+                            // temp is reset for each row, so a row with an empty value shows
+                            // empty. Rows whose timestamp does not parse are dropped.
                             if (long.TryParse(dataPoints[i][0], out long z))
                             {
                                 SelectedSensorTabularData.Add(
@@ -1007,8 +1006,9 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                         {
                             if(tabularDataComparableSensor.Headers[2].Split(' ')[0].Trim().Equals(selectedComparableSensor[2].Trim()))
                             {
-                                for (int i = dataPoints2.Count - 1; i > 0; i--)
+                                for (int i = dataPoints2.Count - 1; i >= 0; i--)
                                     {
+                                        temp1 = "";
                                         if (!string.IsNullOrEmpty(dataPoints2[i][0]) && !string.IsNullOrEmpty(dataPoints2[i][2]))
                                         {
                                             if (dataPoints2[i][2].Length > 5)
@@ -1039,8 +1039,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                                             }
                                         }
                                         // This add sits outside the emptiness check. A row with a
-                                        // timestamp but an empty value therefore gets temp1 from
-                                        // the previous row, or "" for the first row.
+                                        // timestamp but an empty value therefore gets "".
                                         if (long.TryParse(dataPoints2[i][0], out long z))
                                         {
                                             ComparableSensorTabularData.Add(
@@ -1057,8 +1056,9 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                             {
                                 // Main-value column used when the header does not match the chosen
                                 // parameter. No unit conversion is done on this path.
-                                for (int i = dataPoints2.Count - 1; i > 0; i--)
+                                for (int i = dataPoints2.Count - 1; i >= 0; i--)
                                 {
+                                    temp1 = "";
                                     if (!string.IsNullOrEmpty(dataPoints2[i][0])  && !string.IsNullOrEmpty(dataPoints2[i][1]))
                                     {
                                         if(dataPoints2[i][1].Length > 5)
@@ -1288,7 +1288,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                         }
                         if (allSecondaryCurveGraphData.DataPoints != null)
                         {
-                            AddSubValueDataSourcetoSecondaryCurve(allSecondaryCurveGraphData.DataPoints);
+                            AddSubValueDataSourcetoSecondaryCurve(allSecondaryCurveGraphData.DataPoints, allSecondaryCurveGraphData.Axes[2]);
                         }
                     }
                     else
@@ -1306,7 +1306,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                 }
             }
         }
-        void AddSubValueDataSourcetoSecondaryCurve(List<List<string>> dataPoints)
+        void AddSubValueDataSourcetoSecondaryCurve(List<List<string>> dataPoints, string subHeader)
         {
             // long.Parse throws on a malformed timestamp. The empty catch then ends the loop and
             // keeps the points already added.
@@ -1317,11 +1317,15 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                     float tempData;
                     if (!string.IsNullOrEmpty(dataPoints[row][0]) && !string.IsNullOrEmpty(dataPoints[row][2]) && float.TryParse(dataPoints[row][2], out tempData))
                     {
-                        // Converted to Fahrenheit only when the label contains "Temp" and °F is
-                        // chosen. With °C chosen the values are plotted as received.
-                        if (ComparableParameter.Contains("Temp") && lastSelectedTempUnit.Equals("°F"))
+                        // Converted only when the header unit differs from the chosen unit, as
+                        // in the table.
+                        if (subHeader.Contains("Temp") && lastSelectedTempUnit.Equals("°F") && !subHeader.Contains("°F"))
                         {
                             tempData = UnitConversionHandler.Instance.ConvertTemperature(tempData, UnitConversionHandler.TemperatureUnit.Fahrenheit);
+                        }
+                        else if (subHeader.Contains("Temp") && lastSelectedTempUnit.Equals("°C") && subHeader.Contains("°F"))
+                        {
+                            tempData = UnitConversionHandler.Instance.ConvertTemperature(tempData, UnitConversionHandler.TemperatureUnit.Celsius);
                         }
                         GraphSecondaryLineSeriesDataSource.Add(new SecondaryItem()
                         {

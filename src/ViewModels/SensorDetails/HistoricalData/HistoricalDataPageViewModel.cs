@@ -1270,10 +1270,11 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                     if (AllTabularData.Values != null)
                     {
                         dataPoint = AllTabularData.Values;
-                        currentValue = string.Empty;
-                        pressureValue = string.Empty;
                         for (int i = 0; i < dataPoint.Count; i++)
                         {
+                            // Reset per row, so an empty cell shows empty.
+                            currentValue = string.Empty;
+                            pressureValue = string.Empty;
                             // Rows whose timestamp is the literal string "null" are skipped. Any
                             // other timestamp that is not a whole number throws out of the loop
                             // and the page fails.
@@ -1497,10 +1498,10 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                     if (AllTabularData.Values != null)
                     {
                         dataPoint = AllTabularData.Values;
-                        measuredValue = string.Empty;
-                        subValue = string.Empty;
                         for (int i = 0; i < dataPoint.Count; i++)
                         {
+                            measuredValue = string.Empty;
+                            subValue = string.Empty;
                             if (dataPoint[i][0] != "null")
                             {
                                 long longDate = long.Parse(dataPoint[i][0]);

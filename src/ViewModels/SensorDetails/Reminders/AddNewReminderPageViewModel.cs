@@ -635,12 +635,12 @@ namespace BralaRa.ViewModels.SensorDetails.Reminders
                     ReminderDate = date;
                     ReminderTime = time;
                     string reminderInterval = newReminder.Interval;
-                    // Backend reminders are matched against the English display keys. A stored
-                    // value that equals none of them leaves no interval selected, so save stays
-                    // disabled until the user picks one.
+                    // The reminder carries the backend token ("FORTNIGHTLY"), so each display key
+                    // is turned into its token before comparing. A token that matches none leaves
+                    // no interval selected, so save stays disabled until the user picks one.
                     foreach (var item in IntervalList)
                     {
-                        if (item.IntervalName == reminderInterval)
+                        if (GetBackendIntervalName(item.IntervalName).IntervalName == reminderInterval)
                         {
                             IntervalSelected = item;
                             break;

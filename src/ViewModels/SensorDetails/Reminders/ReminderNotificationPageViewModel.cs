@@ -200,9 +200,9 @@ namespace BralaRa.ViewModels.SensorDetails.Reminders
                 var canEdit = await APIController.Instance.ToggleReminderStatus(reminderId, IsActive);
                 if (canEdit)
                 {
-                    // This branch is chosen by the state before the toggle. A reminder that was
-                    // active shows "Reminder is On" together with the disable label and icon. The
-                    // label and icon follow the pre-toggle state, not the inverted flag set below.
+                    // The flag is inverted first, so the alert, label and icon follow the new
+                    // state: a reminder switched on shows "Reminder is On" and offers "Disable".
+                    SelectedReminder.IsActive = !SelectedReminder.IsActive;
                     if (SelectedReminder.IsActive)
                     {
                         await DisplayAlert("Successful", "Reminder is On", "Ok");
@@ -215,9 +215,6 @@ namespace BralaRa.ViewModels.SensorDetails.Reminders
                         ReminderState = GlobalUtils.Instance.TranslateKeyText("Misc.Enable", GlobalVariables.LanguageResourceIds.DASHBOARDMODULE);
                         IconReminderState = "icon_enable_bell_white.jpg";
                     }
-                    // This inversion must stay after the branch above, because the branch reads
-                    // the old value to pick the alert and icon.
-                    SelectedReminder.IsActive = !SelectedReminder.IsActive;
                 }
                 else
                 {
