@@ -127,7 +127,9 @@ namespace BralaRa
 			containerRegistry.RegisterForNavigation<AppSettingsPage, AppSettingsPageViewModel>();
 			containerRegistry.RegisterForNavigation<NotificationSettingPage, NotificationSettingsPageViewModel>();
 			containerRegistry.RegisterForNavigation<UnitSettingsPage, UnitSettingsPageViewModel>();
-			containerRegistry.RegisterForNavigation<CustomerProfilePage>();
+			containerRegistry.RegisterForNavigation<SettingTabbedPage, SettingTabbedPageViewModel>();
+			containerRegistry.RegisterForNavigation<SystemSettingsPage, SystemSettingsPageViewModel>();
+			containerRegistry.RegisterForNavigation<CustomerProfilePage, CustomerProfilePageViewModel>();
 			containerRegistry.RegisterForNavigation<EditCustomerProfilePage, EditCustomerProfilePageViewModel>();
 			containerRegistry.RegisterForNavigation<SensorMenuPage, ViewModels.SensorDetails.SensorMenus.SensorMenuPageViewModel>();
 			containerRegistry.RegisterForNavigation<SensorSubMenuPage, SensorSubMenuPageViewModel>();

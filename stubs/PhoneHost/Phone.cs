@@ -86,6 +86,7 @@ namespace PhoneHost
                 App = new BralaRa.App(new PhoneInitializer());
                 App.SendStart();
             });
+            if (App == null) throw new InvalidOperationException("The app did not start.", Errors.LastOrDefault());
         }
 
         public void Sleep() => Run(() => App.SendSleep());
@@ -289,6 +290,7 @@ namespace PhoneHost
 
         static string Type(object element, string text) => element switch
         {
+            InputView { IsReadOnly: true } => "that field is read-only",
             Entry entry => Edit(entry, () =>
             {
                 entry.Text = entry.MaxLength >= 0 && text.Length > entry.MaxLength ? text.Substring(0, entry.MaxLength) : text;

@@ -196,7 +196,8 @@ namespace PhoneHost
             }
         }
 
-        static string Disabled(VisualElement element) => element.IsEnabled ? "" : " (disabled)";
+        static string Disabled(VisualElement element) =>
+            !element.IsEnabled ? " (disabled)" : element is InputView { IsReadOnly: true } ? " (read-only)" : "";
 
         public static string LabelText(Label label) =>
             label.FormattedText is FormattedString formatted ? string.Concat(formatted.Spans.Select(s => s.Text)) : label.Text;

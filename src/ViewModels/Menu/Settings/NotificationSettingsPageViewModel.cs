@@ -123,9 +123,9 @@ namespace BralaRa.ViewModels.Menu.Settings
                 {
                     _userSecondaryPhoneNumber = value;
                     RaisePropertyChanged("UserSecondaryPhoneNumber");
-                    // EnableSaveButton is set from this field alone, so after each edit it
-                    // reflects whichever of phone or email changed last.
+                    // Save stays enabled only when the email is valid too.
                     VerifyValidPhoneNumberEntry();
+                    if (EnableSaveButton) VerifyValidEmailIDEntry();
                 }
             }
         }
@@ -139,7 +139,7 @@ namespace BralaRa.ViewModels.Menu.Settings
                     _userSecondaryEmailId = value;
                     RaisePropertyChanged("UserSecondaryEmailId");
                     VerifyValidEmailIDEntry();
-
+                    if (EnableSaveButton) VerifyValidPhoneNumberEntry();
                 }
             }
         }
@@ -398,12 +398,12 @@ namespace BralaRa.ViewModels.Menu.Settings
         /// <summary>
         /// Saves the alternate contact details onto the profile kept by FetchUserContactDetails.
         /// </summary>
-        private void ExecuteSaveCommand()
+        private async void ExecuteSaveCommand()
         {
             try
             {
                 LoaderPageHandler.Instance.StartLoader(GlobalUtils.Instance.TranslateKeyText("settingsTabbedPage.NotificationSettings.SavingUserPreference", GlobalVariables.LanguageResourceIds.MENUMODULE));
-                SaveUserContactDetails(userProfile);
+                await SaveUserContactDetails(userProfile);
                 
             }
             catch (Exception ex)
@@ -443,7 +443,7 @@ namespace BralaRa.ViewModels.Menu.Settings
         /// profile. A value equal to the primary one is not stored; the user is told, and the rest
         /// of the update still goes ahead.
         /// </summary>
-        private async void SaveUserContactDetails(UserProfileModel userProfile)
+        private async Task SaveUserContactDetails(UserProfileModel userProfile)
         {
             try
             {

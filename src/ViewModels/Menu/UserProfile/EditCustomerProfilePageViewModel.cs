@@ -116,9 +116,7 @@ namespace BralaRa.ViewModels.Menu.UserProfile
                 {
                     _selectedCountry = value;
                     RaisePropertyChanged("SelectedCountry");
-                    // Every new selection overwrites CountryCode with the country's phonecode, so
-                    // CountryCode can hold a dialling code such as "+1" rather than a country
-                    // code.
+                    // Every new selection overwrites CountryCode with the country's code, e.g. "US".
                     ChangeCountryCodeProperty();
                     ValidateMandatoryFields();
                 }
@@ -187,7 +185,7 @@ namespace BralaRa.ViewModels.Menu.UserProfile
         #region Methods
         private void ChangeCountryCodeProperty()
         {
-            CountryCode = SelectedCountry.phonecode;
+            CountryCode = SelectedCountry?.code;
         }
 
         private void GetUserDataData()
@@ -207,7 +205,7 @@ namespace BralaRa.ViewModels.Menu.UserProfile
                 // "+44 7000000", and both null give a single space.
                 PhoneDetails = "" + IsdCode + " " + PhoneNumber;
                 // The selection is made last because its setter replaces the CountryCode set above
-                // with the matched phonecode. A match needs both code and phonecode to agree.
+                // with the matched code. A match needs both code and phonecode to agree.
                 SelectedCountry = CountryList.Find(x => ((x.code == userProfile.CountryCode) && (x.phonecode == userProfile.IsdCode)));
             }
         }
@@ -234,8 +232,7 @@ namespace BralaRa.ViewModels.Menu.UserProfile
                     userProfile.FamilyName = LastName;
                     userProfile.Email = Email;
                     userProfile.PhoneNumber = PhoneNumber;
-                    // Country and ISD codes come from SelectedCountry, not from the CountryCode
-                    // property, which the selection setter fills with the phonecode.
+                    // Country and ISD codes come from SelectedCountry.
                     userProfile.CountryCode = SelectedCountry.code;
                     userProfile.IsdCode = SelectedCountry.phonecode;
                     userProfile.Id = xCloudUserId;
@@ -365,8 +362,6 @@ namespace BralaRa.ViewModels.Menu.UserProfile
                             await SecureStorage.SetAsync("family_name", userProfile.FamilyName);
 
                             await SecureStorage.SetAsync("PhoneNumber", PhoneNumber);
-                            // When the selection set above changed, CountryCode holds the selected
-                            // phonecode at this point, and that is what is stored.
                             await SecureStorage.SetAsync("CountryCode", CountryCode);
                         }
 
