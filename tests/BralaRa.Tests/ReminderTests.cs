@@ -91,16 +91,16 @@ namespace BralaRa.Tests
             Assert.Contains("ReminderNotificationPage", app.Screen);
             Assert.Contains(reminder.Title, app.Screen);
 
-            app.Tap("Disable");
+            app.Tap("bell_white");
             Assert.Contains("Reminder is Off", app.Screen);
             app.Do("answer Ok");
             Assert.Contains("Enable", app.Screen);
             Assert.False(ServerReminders("3100102").Single(r => r.ReminderId == reminder.ReminderId).IsActive);
 
-            app.Tap("Delete");
+            app.Tap("icon_delete_blue");
             app.Do("answer Cancel");
             Assert.Contains("ReminderNotificationPage", app.Screen);
-            app.Tap("Delete");
+            app.Tap("icon_delete_blue");
             app.Do("answer Yes");
             Assert.Contains("LiveDataPage", app.Screen);
             Assert.DoesNotContain(ServerReminders("3100102"), r => r.ReminderId == reminder.ReminderId);
@@ -124,7 +124,7 @@ namespace BralaRa.Tests
             // Not signed in: the cloud API refuses the change.
             using var app = TestApp.Start("{\"reminderId\":1,\"title\":\"Lost reminder\",\"isActive\":true}");
             Assert.Contains("Lost reminder", app.Screen);
-            app.Tap("Disable");
+            app.Tap("bell_white");
             Assert.Contains("Something went wrong", app.Screen);
             app.Do("answer OK");
             Assert.Contains("Disable", app.Screen);

@@ -1,0 +1,147 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace BralaRa.Tests
+{
+    /// <summary>
+    /// J9 recorded values and J10 compare of the sensor "Aeration pH" (main pH, sub temperature in °C on the
+    /// cloud API), and the rules they rest on: date limits, interval per range, °C/°F, one table page a day.
+    /// </summary>
+    public class RecordedValuesTests
+    {
+        private static string Day(int daysAgo) => DateTime.Today.AddDays(-daysAgo).ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture);
+
+        private static TestApp OpenRecordedValues(TestApp app = null)
+        {
+            app ??= TestApp.SignedIn();
+            app.Tap("Aeration pH");
+            app.Tap("View Recorded Values");
+            Assert.Contains("HistoricalDataPage", app.Screen);
+            return app;
+        }
+
+        /// <summary>The date pickers' numbers: [2] start, [3] end (the refresh frame is [1]).</summary>
+        private static void SetDates(TestApp app, int startDaysAgo, int endDaysAgo = 0)
+        {
+            app.Do($"date 2 {Day(startDaysAgo)}");
+            app.Do($"date 3 {Day(endDaysAgo)}");
+            app.Tap("icon_refresh_blue");
+        }
+
+        /// <summary>Minutes between neighbouring points of the chart's first series.</summary>
+        private static double Spacing(string screen)
+        {
+            var m = Regex.Match(screen, @": (\d+) points, first \(([^,]+),.*?last \(([^,]+),");
+            Assert.True(m.Success, screen);
+            DateTime At(int g) => DateTime.ParseExact(m.Groups[g].Value, "dd-MMM-yyyy HH:mm", CultureInfo.InvariantCulture);
+            return (At(3) - At(2)).TotalMinutes / (int.Parse(m.Groups[1].Value) - 1);
+        }
+
+        /// <summary>The sub value of the table's first row.</summary>
+        private static double FirstSubValue(string screen) =>
+            double.Parse(Regex.Match(screen, $@"{Day(1)} 00:00:00 \| [^|]+ \| ([-\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture);
+
+        [Fact]
+        public void J9_RecordedValuesShowChartAndTableOfYesterdayToToday()
+        {
+            using var app = OpenRecordedValues();
+            Assert.Contains("View Recorded Values", app.Screen);
+            Assert.Contains($"[2] date: {Day(1)}", app.Screen);
+            Assert.Contains($"[3] date: {Day(0)}", app.Screen);
+            Assert.Matches($@"series ""pH\s+\( pH \)"": \d+ points, first \({Day(1)} 00:00", app.Screen);
+            app.Tap("Continuous");
+            Assert.Contains("(icon_selected_circle_blue.png) | Continuous", app.Screen);
+
+            app.Tap("icon_listview_blue");
+            Assert.Contains($"Records for {Day(1)}", app.Screen);
+            Assert.Contains($"{Day(1)} 00:00:00 | ", app.Screen);
+            Assert.StartsWith("? that is disabled", app.Tap("Add parameter"));
+        }
+
+        [Fact]
+        public void J10_CompareWithAnotherParameterPlotsBothAndMergesTheTable()
+        {
+            using var app = OpenRecordedValues();
+            app.Tap("Add parameter");
+            Assert.Contains("CompareParameterHistoricalDataPage", app.Screen);
+            app.Tap("icon_refresh_blue");
+            Assert.Contains("Please select a Sensor to compare", app.Screen);
+
+            app.Do($"pick {app.Number("picker")} SEN-A102, OX-310, O2");
+            app.Tap("icon_refresh_blue");
+            Assert.Matches(@"series ""pH\s+\( pH \)"": \d+ points", app.Screen);
+            Assert.Matches(@"series ""O2\s+\( mg/L \)"": \d+ points", app.Screen);
+
+            app.Tap("icon_listview_blue");
+            // Both sensors' first readings (row 0 of each day) are in the merged table.
+            Assert.Matches($@"{Day(1)} 00:00:00 \| [\d.]+ \| \n", app.Screen.Replace("\r", ""));
+            Assert.Matches($@"{Day(1)} 00:00:00 \|  \| [\d.]+", app.Screen);
+        }
+
+        [Fact]
+        public void DatePickersKeepStartBeforeTodayAndEndWithinTwoMonthsAfterIt()
+        {
+            using var app = OpenRecordedValues();
+            app.Do($"date 2 {Day(0)}");
+            Assert.Contains($"[2] date: {Day(1)}", app.Screen);
+            app.Do($"date 2 {Day(10)}");
+            app.Do($"date 3 {Day(20)}");
+            Assert.Contains($"[3] date: {Day(9)}", app.Screen);
+            app.Do($"date 2 {Day(90)}");
+            app.Do($"date 3 {Day(0)}");
+            Assert.Contains($"[3] date: {DateTime.Today.AddDays(-90).AddMonths(2).ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture)}", app.Screen);
+        }
+
+        [Fact]
+        public void TheRangeChoosesTheChartInterval()
+        {
+            using var app = OpenRecordedValues();
+            Assert.Equal(15, Spacing(app.Screen));      // 1 day: DAY
+            foreach (var (days, minutes) in new[] { (3, 60), (10, 120), (30, 360) })   // WEEK, FORTNIGHT, MONTH
+            {
+                SetDates(app, days);
+                Assert.Equal(minutes, Spacing(app.Screen));
+            }
+        }
+
+        [Fact]
+        public void TableShowsOneDayAPageAndStopsAtTheRangeEnds()
+        {
+            using var app = OpenRecordedValues();
+            SetDates(app, 2);
+            app.Tap("icon_listview_blue");
+            foreach (var day in new[] { 2, 1, 0 })
+            {
+                Assert.Contains($"Records for {Day(day)}", app.Screen);
+                var rows = Regex.Matches(app.Screen, @"\d\d-\w{3}-\d{4} \d\d:\d\d:\d\d").Select(r => r.Value.Substring(0, 11)).Distinct();
+                Assert.Equal(new[] { Day(day) }, rows);
+                if (day > 0) app.Tap("icon_arrow_next");
+            }
+            Assert.StartsWith("? that is disabled", app.Tap("icon_arrow_next"));
+            app.Tap("icon_arrow_previous");
+            Assert.Contains($"Records for {Day(1)}", app.Screen);
+        }
+
+        [Fact]
+        public void TemperatureShowsInTheUnitChosenInSettings()
+        {
+            using var app = OpenRecordedValues();
+            app.Tap("icon_listview_blue");
+            Assert.Contains("( Temp °F )", app.Screen);
+            var fahrenheit = FirstSubValue(app.Screen);
+
+            app.Do("menu");
+            app.Tap("Settings");
+            app.Do("tab 2");
+            app.Tap("Celsius");
+            app.Restart();
+            OpenRecordedValues(app);
+            app.Tap("icon_listview_blue");
+            Assert.Contains("( Temp °C )", app.Screen);
+            Assert.Equal(fahrenheit, FirstSubValue(app.Screen) * 9 / 5 + 32, 1);
+        }
+    }
+}
