@@ -47,7 +47,7 @@ namespace PhoneHost
         }
 
         /// <summary>Runs queued work and due timers on this thread until the phone is idle: nothing arrived for
-        /// <paramref name="idle"/>, no timer is due within 300 ms and no HTTP request is in flight; at most <paramref name="cap"/>.</summary>
+        /// <paramref name="idle"/>, no timer is due within 300 ms and no HTTP request is in flight or just answered; at most <paramref name="cap"/>.</summary>
         public void Pump(TimeSpan idle, TimeSpan cap)
         {
             var previous = Current;
@@ -60,7 +60,7 @@ namespace PhoneHost
                 {
                     if (RunOne()) { lastWork = clock.ElapsedMilliseconds; continue; }
                     long now = clock.ElapsedMilliseconds, next = NextDue() - now;
-                    if (now - lastWork >= idle.TotalMilliseconds && next > 300 && HttpWatch.InFlight == 0) break;
+                    if (now - lastWork >= idle.TotalMilliseconds && next > 300 && HttpWatch.InFlight == 0 && HttpWatch.Settled) break;
                     arrived.WaitOne((int)Math.Clamp(next, 1, 50));
                 }
             }
@@ -111,7 +111,12 @@ namespace PhoneHost
         static int inFlight;
         static IDisposable subscription;
 
+        static long lastStop;
+
         public static int InFlight => Volatile.Read(ref inFlight);
+
+        /// <summary>True a second after the last response arrived: its body is read and handled on other threads.</summary>
+        public static bool Settled => Environment.TickCount64 - Volatile.Read(ref lastStop) >= 1000;
 
         public static void Start() => subscription ??= DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
 
@@ -123,7 +128,7 @@ namespace PhoneHost
         public void OnNext(KeyValuePair<string, object> e)
         {
             if (e.Key == "System.Net.Http.HttpRequestOut.Start") Interlocked.Increment(ref inFlight);
-            else if (e.Key == "System.Net.Http.HttpRequestOut.Stop") Interlocked.Decrement(ref inFlight);
+            else if (e.Key == "System.Net.Http.HttpRequestOut.Stop") { Volatile.Write(ref lastStop, Environment.TickCount64); Interlocked.Decrement(ref inFlight); }
         }
 
         public void OnCompleted() { }

@@ -64,7 +64,7 @@ namespace PhoneHost
             if (options.StoragePath != null) SecureStorage.StoragePath = options.StoragePath;
             if (options.ResetStorage)
                 foreach (var file in new[] { SecureStorage.StoragePath, SecureStorage.StoragePath + ".launched" })
-                    File.Delete(file);
+                    if (File.Exists(file)) File.Delete(file);
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.CurrentCulture =
                 CultureInfo.CurrentUICulture = new CultureInfo("en-US");
             if (Connectivity.NetworkAccess != NetworkAccess.Internet) Connectivity.SetNetworkAccess(NetworkAccess.Internet);
