@@ -1,3 +1,5 @@
+using System;
+
 namespace BralaRa.Common.Utilities
 {
     /// <summary>
@@ -14,11 +16,13 @@ namespace BralaRa.Common.Utilities
         public static UnitConversionHandler Instance { get; } = new UnitConversionHandler();
 
         /// <summary>
-        /// To Fahrenheit the value is read as °C; to Celsius it is read as °F.
+        /// To Fahrenheit the value is read as °C; to Celsius it is read as °F. The result is
+        /// rounded to two decimals, as no caller rounds it.
         /// </summary>
         public float ConvertTemperature(float value, TemperatureUnit target)
         {
-            return target == TemperatureUnit.Fahrenheit ? value * 9f / 5f + 32f : (value - 32f) * 5f / 9f;
+            var converted = target == TemperatureUnit.Fahrenheit ? value * 9.0 / 5.0 + 32.0 : (value - 32.0) * 5.0 / 9.0;
+            return (float)Math.Round(converted, 2);
         }
     }
 }
