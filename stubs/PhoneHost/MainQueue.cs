@@ -21,6 +21,9 @@ namespace PhoneHost
         /// <summary>Called after each work item or timer ran (the platform's chance to update the shown pages).</summary>
         public Action AfterWork { get; set; }
 
+        /// <summary>True while the app shows its loading indicator: a user waits longer for it.</summary>
+        public Func<bool> Busy { get; set; }
+
         /// <summary>Called with what a work item threw (on a phone, an unhandled exception of the main thread).</summary>
         public Action<Exception> Crashed { get; set; }
 
@@ -60,7 +63,7 @@ namespace PhoneHost
                 {
                     if (RunOne()) { lastWork = clock.ElapsedMilliseconds; continue; }
                     long now = clock.ElapsedMilliseconds, next = NextDue() - now;
-                    if (now - lastWork >= idle.TotalMilliseconds && next > 300 && HttpWatch.InFlight == 0 && HttpWatch.Settled) break;
+                    if (now - lastWork >= idle.TotalMilliseconds && next > 300 && HttpWatch.InFlight == 0 && HttpWatch.Settled(Busy?.Invoke() == true ? 3000 : 1000)) break;
                     arrived.WaitOne((int)Math.Clamp(next, 1, 50));
                 }
             }
@@ -115,8 +118,8 @@ namespace PhoneHost
 
         public static int InFlight => Volatile.Read(ref inFlight);
 
-        /// <summary>True a second after the last response arrived: its body is read and handled on other threads.</summary>
-        public static bool Settled => Environment.TickCount64 - Volatile.Read(ref lastStop) >= 1000;
+        /// <summary>True once the time has passed since the last response arrived: its body is read and handled on other threads.</summary>
+        public static bool Settled(int milliseconds) => Environment.TickCount64 - Volatile.Read(ref lastStop) >= milliseconds;
 
         public static void Start() => subscription ??= DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
 

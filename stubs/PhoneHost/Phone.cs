@@ -44,11 +44,13 @@ namespace PhoneHost
         readonly object gate = new object();
         List<Page> shown = new List<Page>();
         string loading;
+        readonly HashSet<Picker> watchedPickers = new HashSet<Picker>();
 
         public Phone(PhoneOptions options)
         {
             this.options = options ?? new PhoneOptions();
             queue.AfterWork = UpdateShownPages;
+            queue.Busy = () => loading != null;
             queue.Crashed = exception => { Errors.Add(exception); Notice("! crash: " + exception.GetBaseException().Message); Console.Error.WriteLine(exception); };
         }
 
@@ -196,6 +198,26 @@ namespace PhoneHost
             shown = now;
             foreach (var page in left) page.SendDisappearing();
             foreach (var page in now) page.SendAppearing();
+            foreach (var page in now) WatchPickers(page);
+        }
+
+        /// <summary>A picker that the app focuses opens its list, as on a phone, even when the picker itself is hidden.</summary>
+        void WatchPickers(Element element)
+        {
+            if (element is Picker picker && watchedPickers.Add(picker))
+                picker.FocusChangeRequested += (_, e) =>
+                {
+                    if (!e.Focus) return;
+                    e.Result = true;
+                    var sheet = new ActionSheetArguments(picker.Title ?? "", "Cancel", null, picker.Items.ToList());
+                    Dialog(sheet);
+                    sheet.Result.Task.ContinueWith(t => queue.Post(_ =>
+                    {
+                        var index = picker.Items.IndexOf(t.Result);
+                        if (index >= 0) picker.SelectedIndex = index;
+                    }, null));
+                };
+            foreach (var child in ((IElementController)element).LogicalChildren) WatchPickers(child);
         }
 
         Touchable Target(string[] parts, int at = 1)

@@ -82,21 +82,7 @@ namespace BralaRa.Tests
         }
 
         [Fact]
-        public void DatePickersKeepStartBeforeTodayAndEndWithinTwoMonthsAfterIt()
-        {
-            using var app = OpenRecordedValues();
-            app.Do($"date 2 {Day(0)}");
-            Assert.Contains($"[2] date: {Day(1)}", app.Screen);
-            app.Do($"date 2 {Day(10)}");
-            app.Do($"date 3 {Day(20)}");
-            Assert.Contains($"[3] date: {Day(9)}", app.Screen);
-            app.Do($"date 2 {Day(90)}");
-            app.Do($"date 3 {Day(0)}");
-            Assert.Contains($"[3] date: {DateTime.Today.AddDays(-90).AddMonths(2).ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture)}", app.Screen);
-        }
-
-        [Fact]
-        public void TheRangeChoosesTheChartInterval()
+        public void TheRangeChoosesTheChartInterval_AndThePickersKeepTheRangeWithinTheLimits()
         {
             using var app = OpenRecordedValues();
             Assert.Equal(15, Spacing(app.Screen));      // 1 day: DAY
@@ -105,6 +91,15 @@ namespace BralaRa.Tests
                 SetDates(app, days);
                 Assert.Equal(minutes, Spacing(app.Screen));
             }
+
+            app.Do($"date 2 {Day(0)}");                 // start: yesterday at the latest
+            Assert.Contains($"[2] date: {Day(1)}", app.Screen);
+            app.Do($"date 2 {Day(10)}");                // end: a day after the start at the earliest
+            app.Do($"date 3 {Day(20)}");
+            Assert.Contains($"[3] date: {Day(9)}", app.Screen);
+            app.Do($"date 2 {Day(90)}");                // end: two months after the start at the latest
+            app.Do($"date 3 {Day(0)}");
+            Assert.Contains($"[3] date: {DateTime.Today.AddDays(-90).AddMonths(2).ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture)}", app.Screen);
         }
 
         [Fact]

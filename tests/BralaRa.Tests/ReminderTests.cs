@@ -125,7 +125,7 @@ namespace BralaRa.Tests
             using var app = TestApp.Start("{\"reminderId\":1,\"title\":\"Lost reminder\",\"isActive\":true}");
             Assert.Contains("Lost reminder", app.Screen);
             app.Tap("bell_white");
-            Assert.Contains("Something went wrong", app.Screen);
+            Assert.True(app.Screen.Contains("Something went wrong"), "SCREEN:\n" + app.Screen);
             app.Do("answer OK");
             Assert.Contains("Disable", app.Screen);
             Assert.DoesNotContain("Enable", app.Screen);
