@@ -148,10 +148,10 @@ namespace PhoneHost
                          $" (items: {string.Join(" | ", picker.Items)}){Disabled(picker)}");
                     break;
                 case Switch toggle:
-                    Line($"[{Add(new Touchable(toggle))}] switch: {(toggle.IsToggled ? "on" : "off")}{Disabled(toggle)}");
+                    Line((toggle.InputTransparent ? "" : $"[{Add(new Touchable(toggle))}] ") + $"switch: {(toggle.IsToggled ? "on" : "off")}{Disabled(toggle)}");
                     break;
                 case CheckBox check:
-                    Line($"[{Add(new Touchable(check))}] checkbox: {(check.IsChecked ? "[x]" : "[ ]")}{Disabled(check)}");
+                    Line((check.InputTransparent ? "" : $"[{Add(new Touchable(check))}] ") + $"checkbox: {(check.IsChecked ? "[x]" : "[ ]")}{Disabled(check)}");
                     break;
                 case RadioButton radio:
                     Line($"[{Add(new Touchable(radio))}] radio: {(radio.IsChecked ? "(x)" : "( )")} {radio.Content}{Disabled(radio)}");

@@ -44,6 +44,9 @@ namespace BralaRa.Tests
         private static double FirstSubValue(string screen) =>
             double.Parse(Regex.Match(screen, $@"{Day(1)} 00:00:00 \| [^|]+ \| ([-\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture);
 
+        /// <summary>Regex match on the screen; a failure shows the whole screen.</summary>
+        private static void Shows(TestApp app, string pattern) => Assert.True(Regex.IsMatch(app.Screen, pattern), app.Screen);
+
         [Fact]
         public void J9_RecordedValuesShowChartAndTableOfYesterdayToToday()
         {
@@ -51,7 +54,7 @@ namespace BralaRa.Tests
             Assert.Contains("View Recorded Values", app.Screen);
             Assert.Contains($"[2] date: {Day(1)}", app.Screen);
             Assert.Contains($"[3] date: {Day(0)}", app.Screen);
-            Assert.Matches($@"series ""pH\s+\( pH \)"": \d+ points, first \({Day(1)} 00:00", app.Screen);
+            Shows(app, $@"series ""pH\s+\( pH \)"": \d+ points, first \({Day(1)} 00:00");
             app.Tap("Continuous");
             Assert.Contains("(icon_selected_circle_blue.png) | Continuous", app.Screen);
 
@@ -72,13 +75,13 @@ namespace BralaRa.Tests
 
             app.Do($"pick {app.Number("picker")} SEN-A102, OX-310, O2");
             app.Tap("icon_refresh_blue");
-            Assert.Matches(@"series ""pH\s+\( pH \)"": \d+ points", app.Screen);
-            Assert.Matches(@"series ""O2\s+\( mg/L \)"": \d+ points", app.Screen);
+            Shows(app, @"series ""pH\s+\( pH \)"": \d+ points");
+            Shows(app, @"series ""O2\s+\( mg/L \)"": \d+ points");
 
             app.Tap("icon_listview_blue");
             // Both sensors' first readings (row 0 of each day) are in the merged table.
-            Assert.Matches($@"{Day(1)} 00:00:00 \| [\d.]+ \| \n", app.Screen.Replace("\r", ""));
-            Assert.Matches($@"{Day(1)} 00:00:00 \|  \| [\d.]+", app.Screen);
+            Shows(app, $@"{Day(1)} 00:00:00 \| [\d.]+ \| \r?\n");
+            Shows(app, $@"{Day(1)} 00:00:00 \|  \| [\d.]+");
         }
 
         [Fact]

@@ -50,14 +50,14 @@ namespace BralaRa.Tests
             app.Tap("View Customized Reminders");
             Assert.Contains("RemindersListPage", app.Screen);
             var count = Regex.Matches(app.Screen, "switch:").Count;
-            Assert.Matches($@"{name}\n.*\(tap\)\n.*switch: on\n(.*\n)?.*Bi-weekly", app.Screen.Replace("\r", ""));
+            Assert.Matches($@"{name}\n.*switch: on\n(.*\n)?.*Bi-weekly", app.Screen.Replace("\r", ""));
             app.Do($"tap {app.Number(name) + 1}");
-            Assert.Matches($@"{name}\n.*\(tap\)\n.*switch: off", app.Screen.Replace("\r", ""));
+            Assert.Matches($@"{name}\n.*switch: off", app.Screen.Replace("\r", ""));
 
             app.Tap(name);
             Assert.Contains("RemindersDetailPage", app.Screen);
             Assert.DoesNotContain("icon_edit_blue_filled", app.Screen);
-            app.Tap("(tap)");
+            app.Tap("switch: off");
             Assert.Contains("switch: on", app.Screen);
 
             app.Tap("icon_edit_blue_filled");
@@ -125,7 +125,7 @@ namespace BralaRa.Tests
             using var app = TestApp.Start("{\"reminderId\":1,\"title\":\"Lost reminder\",\"isActive\":true}");
             Assert.Contains("Lost reminder", app.Screen);
             app.Tap("bell_white");
-            Assert.True(app.Screen.Contains("Something went wrong"), "SCREEN:\n" + app.Screen);
+            Assert.Contains("Something went wrong", app.Screen);
             app.Do("answer OK");
             Assert.Contains("Disable", app.Screen);
             Assert.DoesNotContain("Enable", app.Screen);

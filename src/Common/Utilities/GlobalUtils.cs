@@ -79,8 +79,9 @@ namespace BralaRa.Common.Utilities
                 {
                     return null;
                 }
-                var resource = LoadResource(resourceId);
-                return resource?[key] ?? resource?.SelectToken(key, false);
+                // A key missing from the copied file (written by an older version) is looked up in
+                // the embedded one.
+                return Find(LoadResource(resourceId, true), key) ?? Find(LoadResource(resourceId, false), key);
             }
             catch (Exception exception)
             {
@@ -89,24 +90,29 @@ namespace BralaRa.Common.Utilities
             }
         }
 
-        private JObject LoadResource(string resourceId)
+        private static JToken Find(JObject resource, string key)
+        {
+            return resource?[key] ?? resource?.SelectToken(key, false);
+        }
+
+        private JObject LoadResource(string resourceId, bool local)
         {
             var language = string.IsNullOrEmpty(currentLanguage) ? "en_US" : currentLanguage;
             var relativePath = $"Resources/Languages/{language}/{resourceId}.json";
-            var localPath = App.GetLocalFileDirectory(relativePath);
-            var stamp = File.Exists(localPath) ? File.GetLastWriteTimeUtc(localPath) : DateTime.MinValue;
+            var path = local ? App.GetLocalFileDirectory(relativePath) : relativePath;
+            var stamp = !local ? DateTime.MaxValue : File.Exists(path) ? File.GetLastWriteTimeUtc(path) : DateTime.MinValue;
             lock (_resources)
             {
-                if (_resources.TryGetValue(localPath, out var cached) && cached.Item1 == stamp)
+                if (_resources.TryGetValue(path, out var cached) && cached.Item1 == stamp)
                 {
                     return cached.Item2;
                 }
                 string json = null;
-                if (stamp != DateTime.MinValue)
+                if (local && stamp != DateTime.MinValue)
                 {
-                    json = File.ReadAllText(localPath);
+                    json = File.ReadAllText(path);
                 }
-                else
+                else if (!local)
                 {
                     var assembly = typeof(GlobalUtils).GetTypeInfo().Assembly;
                     using (var stream = assembly.GetManifestResourceStream(assembly.GetName().Name + "." + relativePath.Replace('/', '.')))
@@ -121,7 +127,7 @@ namespace BralaRa.Common.Utilities
                     }
                 }
                 var resource = string.IsNullOrEmpty(json) ? null : JObject.Parse(json);
-                _resources[localPath] = Tuple.Create(stamp, resource);
+                _resources[path] = Tuple.Create(stamp, resource);
                 return resource;
             }
         }

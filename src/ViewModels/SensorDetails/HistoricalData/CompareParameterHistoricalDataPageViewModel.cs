@@ -966,16 +966,15 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                         {
                             if(tabularDataComparableSensor.Headers[2].Split(' ')[0].Trim().Equals(selectedComparableSensor[2].Trim()))
                             {
-                                // Temperature label rules: °F chosen shows °F, and °C chosen with
-                                // a °F header shows °C. °C chosen with a °C header leaves
-                                // ComparableParameter as it was.
+                                // Temperature label rules: °F chosen shows °F, and °C chosen shows
+                                // °C, whatever the header's unit.
                                 if (tabularDataComparableSensor.Headers[2].Contains("Temp"))
                                 {
                                     if (lastSelectedTempUnit.Equals("°F"))
                                     {
                                         ComparableParameter = "Temp\n ( °F )";
                                     }
-                                    else if (lastSelectedTempUnit.Equals("°C") && tabularDataComparableSensor.Headers[2].Contains("°F"))
+                                    else if (lastSelectedTempUnit.Equals("°C"))
                                     {
                                         ComparableParameter = "Temp\n ( °C )";
                                     }
@@ -1276,7 +1275,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                             {
                                 ComparableParameter = "Temp\n ( °F )";
                             }
-                            else if (lastSelectedTempUnit.Equals("°C") && allSecondaryCurveGraphData.Axes[2].Contains("°F"))
+                            else if (lastSelectedTempUnit.Equals("°C"))
                             {
                                 ComparableParameter = "Temp\n ( °C )";
                             }
