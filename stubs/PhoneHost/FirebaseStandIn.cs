@@ -22,9 +22,11 @@ namespace PhoneHost
             return Task.CompletedTask;
         }
 
+        /// <summary>The messaging service then hands the device a new token a moment later, as it does once the old one is dropped.</summary>
         public Task UnScubscribe()
         {
             Subscribed = false;
+            Xamarin.Forms.Device.StartTimer(TimeSpan.FromSeconds(1), () => { EnsureToken(); return false; });
             return Task.CompletedTask;
         }
     }

@@ -59,15 +59,25 @@ namespace PhoneHost
             try
             {
                 long start = clock.ElapsedMilliseconds, lastWork = start;
+                int baseline = PoolBusy();
                 while (clock.ElapsedMilliseconds - start < cap.TotalMilliseconds)
                 {
                     if (RunOne()) { lastWork = clock.ElapsedMilliseconds; continue; }
+                    // Work the app started on other threads (Task.Run) counts as work until it ends.
+                    if (PoolBusy() > baseline || ThreadPool.PendingWorkItemCount > 0) lastWork = clock.ElapsedMilliseconds;
                     long now = clock.ElapsedMilliseconds, next = NextDue() - now;
                     if (now - lastWork >= idle.TotalMilliseconds && next > 300 && HttpWatch.InFlight == 0 && HttpWatch.Settled(Busy?.Invoke() == true ? 3000 : 1000)) break;
                     arrived.WaitOne((int)Math.Clamp(next, 1, 50));
                 }
             }
             finally { SetSynchronizationContext(previous); }
+        }
+
+        static int PoolBusy()
+        {
+            ThreadPool.GetMaxThreads(out var max, out _);
+            ThreadPool.GetAvailableThreads(out var available, out _);
+            return max - available;
         }
 
         long NextDue()
