@@ -15,8 +15,8 @@ namespace BralaRa.Views.CustomControls
     {
         public const string DateFormat = "dd-MMM-yyyy";
 
-        // True while this view moves the picker itself, so only the user's picks are written
-        // back to Date (a date the picker clamps to its range is not pushed to the page).
+        // True while this view moves the picker itself, so only the user's picks and the dates
+        // the picker clamps to a new range are written back to Date.
         bool _updatingPicker;
 
         public LabelDatePickerView()
@@ -87,6 +87,10 @@ namespace BralaRa.Views.CustomControls
                 datePicker.MaximumDate = max;
             }
             _updatingPicker = false;
+            if (DateTime.TryParseExact(Date, DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date) && date != datePicker.Date)
+            {
+                Date = datePicker.Date.ToString(DateFormat, CultureInfo.InvariantCulture);
+            }
         }
     }
 }
