@@ -58,17 +58,17 @@ namespace BralaRa.Common.Utilities
 
         public void ShowOnlineMessage(string message, int timer)
         {
-            UserDialogs.Instance.Toast(message, TimeSpan.FromSeconds(timer));
+            ShowSnackBarMessage(message, timer);
         }
 
         public void ShowOfflineMessage(string message, int timer)
         {
-            UserDialogs.Instance.Toast(message, TimeSpan.FromSeconds(timer));
+            ShowSnackBarMessage(message, timer);
         }
 
         public void ShowExceptionMessage(string message, int timer)
         {
-            UserDialogs.Instance.Toast(message, TimeSpan.FromSeconds(timer));
+            ShowSnackBarMessage(message, timer);
         }
 
         private JToken FindToken(string key, string resourceId)
