@@ -80,6 +80,9 @@ namespace BralaRa
 		{
 			try
 			{
+				// The base URL is set first, because PrepareAppResources asks the server for its
+				// asset revisions.
+				SetAppCurrentEnvironment(GlobalVariables.Environments.PROD);
 				PrepareAppResources();
 				PrismNavigation = NavigationService;
 				// The language is set to en_US on every start, after PrepareAppResources has
@@ -87,7 +90,6 @@ namespace BralaRa
 				// this write.
 				await SecureStorage.SetAsync("LanguageKey", "en_US");
 				InitializeComponent();
-				SetAppCurrentEnvironment(GlobalVariables.Environments.PROD);
 
 				// A launch from a notification opens the reminder screen instead of the normal
 				// login or live data flow.

@@ -44,6 +44,8 @@ namespace BralaRa.Tests
 
         private void Launch(bool reset, string reminderNotificationJson = null)
         {
+            // A start is a fresh process: no base URL is left from an earlier start.
+            BralaRa.Common.Core.AppURLs.BASEURL = null;
             Phone = new Phone(new PhoneOptions { ResetStorage = reset, StoragePath = Path.Combine(_folder, "secure-storage.json"), ReminderNotificationJson = reminderNotificationJson });
             Phone.Start();
             Screen = Phone.Screen();
