@@ -53,6 +53,13 @@ namespace BralaRa.Tests
                 app.Do("menu");
             }
 
+            app.Tap("Settings");
+            app.Do("menu");
+            app.Tap("Dashboard");
+            Assert.Contains("(LiveDataPage)", app.Screen);
+            Assert.Contains("[1] Riverside Wastewater Plant", app.Screen);
+            Assert.Contains("pH - Aeration pH", app.Screen);
+            app.Do("menu");
             app.Tap("Log Out");
             Assert.Contains("LoginPage", app.Screen);
             Assert.Equal("false", SecureStorage.GetAsync("IsLoggedIn").Result);

@@ -51,6 +51,7 @@ namespace BralaRa.ViewModels.Menu
         public BralaRaMasterDetailPageViewModel(INavigationService navigationService, IFirebaseInitialization firebaseInitialization) : base(navigationService)
         {
             _firebaseInitialization = firebaseInitialization;
+            AddMenuItem("masterMenuPage.PageTitle.Dashboard", "icon_jumpto_dashboard", "LiveDataPage");
             AddMenuItem("facilityAlerts.PageTitle.AllAlerts", "icon_alert_grey", "FacilityAlertsListPage");
             AddMenuItem("facilityLogBook.PageTitle.AllLogBook", "icon_logbook_grey", "LogbookCollectionViewPage");
             AddMenuItem("facilityMaintenance.PageTitle.AllMaintenance", "icon_maintenance_grey", "FacilityMaintenanceListPage");
