@@ -123,6 +123,45 @@ namespace BralaRa.Tests
             Assert.Contains($"Records for {Day(1)}", app.Screen);
         }
 
+        /// <summary>"Effluent Conductivity" was installed 20 days ago: its first page starts at the installation.</summary>
+        [Fact]
+        public void ASensorInstalledInsideTheRangePagesWholeDaysToTheRangeEnd()
+        {
+            using var app = TestApp.SignedIn();
+            app.Tap("Effluent Conductivity");
+            app.Tap("View Recorded Values");
+            SetDates(app, 22, 18);
+            app.Tap("icon_listview_blue");
+            var day = DateTime.ParseExact(Regex.Match(app.Screen, @"Records for (\S+)").Groups[1].Value, "dd-MMM-yyyy", CultureInfo.InvariantCulture);
+            while (day < DateTime.Today.AddDays(-18))
+            {
+                day = day.AddDays(1);
+                app.Tap("icon_arrow_next");
+                var shown = day.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture);
+                Assert.Contains($"Records for {shown}", app.Screen);
+                var rows = Regex.Matches(app.Screen, @"\d\d-\w{3}-\d{4} \d\d:\d\d:\d\d").Select(r => r.Value.Substring(0, 11)).Distinct();
+                Assert.Equal(new[] { shown }, rows);
+            }
+            Assert.StartsWith("? that is disabled", app.Tap("icon_arrow_next"));
+        }
+
+        [Fact]
+        public void ComparingWithASensorNotYetInstalledShowsNothingOfTheEarlierComparison()
+        {
+            using var app = OpenRecordedValues();
+            app.Tap("Add parameter");
+            app.Do($"pick {app.Number("picker")} SEN-A102, OX-310, Temp");
+            app.Tap("icon_refresh_blue");
+            app.Do($"pick {app.Number("picker")} SEN-A202, CD-825, Cond");
+            SetDates(app, 30, 25);
+            Assert.Contains("sensor was created on", app.Screen);
+            app.Do("answer Ok");
+            Shows(app, @"series ""Temp\s+\( °F \)"": 0 points");
+            app.Tap("icon_listview_blue");
+            Assert.Contains($"{Day(30)} 00:00:00 | ", app.Screen);
+            Assert.DoesNotMatch(@"\|  \| [\d.]+", app.Screen);
+        }
+
         [Fact]
         public void TemperatureShowsInTheUnitChosenInSettings()
         {

@@ -596,6 +596,8 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                     else
                     {
                         await DisplayAlert("Sensor data doesn't not exist", $"{selectedSensor.SensorName}{(!string.IsNullOrEmpty(selectedSensor.SensorModelName)?" ( "+selectedSensor.SensorModelName+" ) ":string.Empty)} sensor was created on : {selectedSensorCreationDateTime.ToString("dd-MMM-yyyy hh:mm tt")}. Hence no previous data recorded before sensor creation time.", "Ok");
+                        GraphPrimaryLineSeriesDataSource = new List<Item>();
+                        SelectedSensorTabularData = new List<TableData>();
                     }
                     if(IsComparableSensorValid)
                     {
@@ -605,6 +607,8 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                     else
                     {
                         await DisplayAlert("Sensor data doesn't not exist", $"{ComparableComponent}  : sensor was created on : {comparableSensorCreationDateTime.ToString("dd-MMM-yyyy hh:mm tt")}. Hence no previous data recorded before sensor creation time.", "Ok");
+                        GraphSecondaryLineSeriesDataSource = new List<SecondaryItem>();
+                        ComparableSensorTabularData = new List<TableData>();
                     }
                     // Neither sensor existed before the range end, so the table and chart are
                     // cleared. The finally below still rebuilds them from the current sources.

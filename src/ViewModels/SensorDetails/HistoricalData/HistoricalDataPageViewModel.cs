@@ -1212,14 +1212,14 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                 long endDateTime;
                 long startDateTime;
                 // When the sensor was created strictly inside the selected range, the first page
-                // runs from the creation time to the following midnight. That page is dated from
-                // the creation time instead of the start day. Otherwise the page covers the start
-                // day from 00:00 to 23:59.
+                // runs from the creation time to the following midnight. That page is dated with
+                // the creation day instead of the start day, so Next and Previous page whole days
+                // from it. Otherwise the page covers the start day from 00:00 to 23:59.
                 if (SelectedStartDate.Ticks < SensorCreationDateTime.Ticks && SensorCreationDateTime.Ticks < SelectedEndDate.Ticks)
                 {
                     endDateTime = SensorCreationDateTime.Date.AddDays(1).ToEpochTime() * 1000;
                     startDateTime = SensorCreationDateTime.ToEpochTime() * 1000;
-                    TabularViewSelectedDate = SensorCreationDateTime;
+                    TabularViewSelectedDate = SensorCreationDateTime.Date;
                 }
                 else
                 {
