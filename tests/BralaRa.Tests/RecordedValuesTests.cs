@@ -44,6 +44,10 @@ namespace BralaRa.Tests
         private static double FirstSubValue(string screen) =>
             double.Parse(Regex.Match(screen, $@"{Day(1)} 00:00:00 \| [^|]+ \| ([-\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture);
 
+        /// <summary>The distinct days of the table's rows.</summary>
+        private static string[] RowDays(string screen) =>
+            Regex.Matches(screen, @"\d\d-\w{3}-\d{4} \d\d:\d\d:\d\d").Select(r => r.Value.Substring(0, 11)).Distinct().ToArray();
+
         /// <summary>Regex match on the screen; a failure shows the whole screen.</summary>
         private static void Shows(TestApp app, string pattern) => Assert.True(Regex.IsMatch(app.Screen, pattern), app.Screen);
 
@@ -114,8 +118,7 @@ namespace BralaRa.Tests
             foreach (var day in new[] { 2, 1, 0 })
             {
                 Assert.Contains($"Records for {Day(day)}", app.Screen);
-                var rows = Regex.Matches(app.Screen, @"\d\d-\w{3}-\d{4} \d\d:\d\d:\d\d").Select(r => r.Value.Substring(0, 11)).Distinct();
-                Assert.Equal(new[] { Day(day) }, rows);
+                Assert.Equal(new[] { Day(day) }, RowDays(app.Screen));
                 if (day > 0) app.Tap("icon_arrow_next");
             }
             Assert.StartsWith("? that is disabled", app.Tap("icon_arrow_next"));
@@ -139,8 +142,7 @@ namespace BralaRa.Tests
                 app.Tap("icon_arrow_next");
                 var shown = day.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture);
                 Assert.Contains($"Records for {shown}", app.Screen);
-                var rows = Regex.Matches(app.Screen, @"\d\d-\w{3}-\d{4} \d\d:\d\d:\d\d").Select(r => r.Value.Substring(0, 11)).Distinct();
-                Assert.Equal(new[] { shown }, rows);
+                Assert.Equal(new[] { shown }, RowDays(app.Screen));
             }
             Assert.StartsWith("? that is disabled", app.Tap("icon_arrow_next"));
         }
