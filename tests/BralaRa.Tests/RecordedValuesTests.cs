@@ -158,9 +158,10 @@ namespace BralaRa.Tests
             SetDates(app, 30, 25);
             Assert.Contains("sensor was created on", app.Screen);
             app.Do("answer Ok");
-            Shows(app, @"series ""Temp\s+\( °F \)"": 0 points");
+            Shows(app, @"series """": 0 points");
             app.Tap("icon_listview_blue");
             Assert.Contains($"{Day(30)} 00:00:00 | ", app.Screen);
+            Assert.DoesNotContain("°F", app.Screen);
             Assert.DoesNotMatch(@"\|  \| [\d.]+", app.Screen);
         }
 

@@ -609,6 +609,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                         await DisplayAlert("Sensor data doesn't not exist", $"{ComparableComponent}  : sensor was created on : {comparableSensorCreationDateTime.ToString("dd-MMM-yyyy hh:mm tt")}. Hence no previous data recorded before sensor creation time.", "Ok");
                         GraphSecondaryLineSeriesDataSource = new List<SecondaryItem>();
                         ComparableSensorTabularData = new List<TableData>();
+                        ComparableParameter = string.Empty;
                     }
                     // Neither sensor existed before the range end, so the table and chart are
                     // cleared. The finally below still rebuilds them from the current sources.
