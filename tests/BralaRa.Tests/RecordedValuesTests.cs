@@ -74,6 +74,10 @@ namespace BralaRa.Tests
             using var app = OpenRecordedValues();
             app.Tap("Add parameter");
             Assert.Contains("CompareParameterHistoricalDataPage", app.Screen);
+            // The picker lists all 14 other parameters, through the last one, and no error toast.
+            Assert.Equal(14, Regex.Match(app.Screen, @"\(items: (.*)\)").Groups[1].Value.Split(" | ").Length);
+            Assert.Contains("| SEN-A302, RX-120, Temp)", app.Screen);
+            Assert.DoesNotContain("Index was out of range", app.Screen);
             app.Tap("icon_refresh_blue");
             Assert.Contains("Please select a Sensor to compare", app.Screen);
 

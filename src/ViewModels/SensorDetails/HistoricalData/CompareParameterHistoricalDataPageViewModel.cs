@@ -504,8 +504,9 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
         {
             // The page's own sensor is taken from StorageContainer.newliveValue.
             selectedSensor = StorageContainer.Instance.newliveValue;
-            // Fire-and-forget: the constructor returns before ParameterList is filled.
-            Task.Run(async () => {
+            // Fire-and-forget: the constructor returns before ParameterList is filled. It is filled on
+            // the main thread, where the picker bound to it reads it.
+            Device.BeginInvokeOnMainThread(async () => {
                 await GetComparableParametersList();
             });
             GlobalUtils.Instance.ShowOnlineMessage(GlobalUtils.Instance.TranslateKeyText("sensorModule.HistoricalData.LandscapeViewMessage", LanguageResourceIds.SENSORMODULE), 5);
