@@ -85,10 +85,12 @@ namespace BralaRa
 				SetAppCurrentEnvironment(GlobalVariables.Environments.PROD);
 				PrepareAppResources();
 				PrismNavigation = NavigationService;
-				// The language is set to en_US on every start, after PrepareAppResources has
-				// begun; that call is not awaited, so its read of the key may run before or after
-				// this write.
-				await SecureStorage.SetAsync("LanguageKey", "en_US");
+				// The language is set to en_US only when none is stored, so a chosen language
+				// stays whichever runs first of this and PrepareAppResources' read of the key.
+				if (string.IsNullOrEmpty(await SecureStorage.GetAsync("LanguageKey")))
+				{
+					await SecureStorage.SetAsync("LanguageKey", "en_US");
+				}
 				InitializeComponent();
 
 				// A launch from a notification opens the reminder screen instead of the normal
@@ -379,10 +381,10 @@ namespace BralaRa
 					File.Delete(localAssetRevisionsPath);
 				}
 
-				// The whole server revision set is written, not just this module's entry, so after
-				// one module downloads, the stored revisions already match the server for every
-				// module of every language.
-				File.WriteAllText(localAssetRevisionsPath, JsonConvert.SerializeObject(remoteAssetsVersion));
+				// Only this module's entry of the current language takes the server revision, so
+				// a module that has not downloaded yet stays stale and is tried again.
+				localAssets.Menumodule = remoteAssets.Menumodule;
+				File.WriteAllText(localAssetRevisionsPath, JsonConvert.SerializeObject(localAssetsVersion));
 			}
 			if (localAssets.LogBookData != remoteAssets.LogBookData)
 			{
@@ -397,7 +399,8 @@ namespace BralaRa
 					File.Delete(localAssetRevisionsPath);
 				}
 
-				File.WriteAllText(localAssetRevisionsPath, JsonConvert.SerializeObject(remoteAssetsVersion));
+				localAssets.LogBookData = remoteAssets.LogBookData;
+				File.WriteAllText(localAssetRevisionsPath, JsonConvert.SerializeObject(localAssetsVersion));
 			}
 
 			if (localAssets.LogBookCodes != remoteAssets.LogBookCodes)
@@ -413,7 +416,8 @@ namespace BralaRa
 					File.Delete(localAssetRevisionsPath);
 				}
 
-				File.WriteAllText(localAssetRevisionsPath, JsonConvert.SerializeObject(remoteAssetsVersion));
+				localAssets.LogBookCodes = remoteAssets.LogBookCodes;
+				File.WriteAllText(localAssetRevisionsPath, JsonConvert.SerializeObject(localAssetsVersion));
 			}
 			if (localAssets.SensorSubModule != remoteAssets.SensorSubModule)
 			{
@@ -428,7 +432,8 @@ namespace BralaRa
 					File.Delete(localAssetRevisionsPath);
 				}
 
-				File.WriteAllText(localAssetRevisionsPath, JsonConvert.SerializeObject(remoteAssetsVersion));
+				localAssets.SensorSubModule = remoteAssets.SensorSubModule;
+				File.WriteAllText(localAssetRevisionsPath, JsonConvert.SerializeObject(localAssetsVersion));
 			}
 
 			if (localAssets.DashboardModule != remoteAssets.DashboardModule)
@@ -445,7 +450,8 @@ namespace BralaRa
 					File.Delete(localAssetRevisionsPath);
 				}
 
-				File.WriteAllText(localAssetRevisionsPath, JsonConvert.SerializeObject(remoteAssetsVersion));
+				localAssets.DashboardModule = remoteAssets.DashboardModule;
+				File.WriteAllText(localAssetRevisionsPath, JsonConvert.SerializeObject(localAssetsVersion));
 			}
 
 			if (localAssets.SensorModule != remoteAssets.SensorModule)
@@ -461,7 +467,8 @@ namespace BralaRa
 					File.Delete(localAssetRevisionsPath);
 				}
 
-				File.WriteAllText(localAssetRevisionsPath, JsonConvert.SerializeObject(remoteAssetsVersion));
+				localAssets.SensorModule = remoteAssets.SensorModule;
+				File.WriteAllText(localAssetRevisionsPath, JsonConvert.SerializeObject(localAssetsVersion));
 			}
 
 			if (localAssets.SuggestedMaintenanceModule != remoteAssets.SuggestedMaintenanceModule)
@@ -477,7 +484,8 @@ namespace BralaRa
 					File.Delete(localAssetRevisionsPath);
 				}
 
-				File.WriteAllText(localAssetRevisionsPath, JsonConvert.SerializeObject(remoteAssetsVersion));
+				localAssets.SuggestedMaintenanceModule = remoteAssets.SuggestedMaintenanceModule;
+				File.WriteAllText(localAssetRevisionsPath, JsonConvert.SerializeObject(localAssetsVersion));
 			}
 		}
 

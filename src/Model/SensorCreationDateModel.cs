@@ -14,11 +14,8 @@ namespace BralaRa.Model
         [JsonProperty("data")]
         public SensorCreationDate Data { get; set; }
 
-        /// <summary>
-        /// An int here, so a null or a string from the service makes deserialization throw.
-        /// </summary>
         [JsonProperty("appErrorCode")]
-        public int AppErrorCode { get; set; }
+        public object AppErrorCode { get; set; }
     }
 
     public class SensorCreationDate

@@ -15,7 +15,8 @@ namespace BralaRa.Services
     /// Every call the app makes to the cloud API (AppURLs.BASEURL). Each method unwraps the
     /// envelope {httpStatusCode, message, data, appErrorCode} and, on any failure (no network,
     /// a non-success status, a bad body), returns the value its callers treat as "nothing":
-    /// false, null, or an empty list where the callers cannot take null. Nothing here throws.
+    /// false, null, or an empty list where the callers cannot take null. Nothing here throws but
+    /// DownloadAndSave.
     /// Times in queries are epoch milliseconds.
     /// </summary>
     public class APIController
@@ -43,7 +44,8 @@ namespace BralaRa.Services
 
         /// <summary>
         /// Downloads one language file (e.g. "logbookdata.json") and writes it to localPath. No sign-in
-        /// needed. On failure the local file is left as it was.
+        /// needed. On failure the local file is left as it was and the error is passed on, so that the
+        /// caller does not take the module's revision as current.
         /// </summary>
         public async Task DownloadAndSave(string language, string jsonFileName, string localPath)
         {
@@ -58,6 +60,7 @@ namespace BralaRa.Services
             catch (Exception ex)
             {
                 Log(ex);
+                throw;
             }
         }
 

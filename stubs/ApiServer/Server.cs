@@ -186,7 +186,7 @@ public static class Server
             var a = Acct(ctx);
             var r = store.Sensors.FirstOrDefault(x => x.Sensor.EquipmentId == equipmentId && x.Plant.CustomerId == a.CustomerId);
             return r == null ? Fail(404, "Unknown equipment")
-                : Ok(new { equipmentId, createDate = store.CreatedOn(r.Sensor).UtcDateTime }, 0);
+                : Ok(new { equipmentId, createDate = store.CreatedOn(r.Sensor).UtcDateTime });
         });
         app.MapGet("/api/sensors/{iotId}/settings", (HttpContext ctx, string iotId) =>
         {

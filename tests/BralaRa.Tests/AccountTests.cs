@@ -1,4 +1,6 @@
 using System.IO;
+using System.Text.Json.Nodes;
+using Xamarin.Essentials;
 using Xunit;
 
 namespace BralaRa.Tests
@@ -63,6 +65,21 @@ namespace BralaRa.Tests
             Assert.True(File.Exists(Path.Combine(resources, "Languages", "en_US", "dashboardmodule.json")));
             var revisions = File.ReadAllText(Path.Combine(resources, "asset-revisions.json"));
             Assert.Contains("\"logbookdata\":\"2\"", revisions.Replace(" ", ""));
+
+            // A later start records the revision of each module it downloaded, and of no other.
+            var stored = JsonNode.Parse(revisions);
+            stored["en_US"]["logbookdata"] = "1";
+            stored["en_US"]["dashboardmodule"] = "0"; // the server has no such file: the download fails
+            stored["fr_FR"]["menumodule"] = "0";
+            File.WriteAllText(Path.Combine(resources, "asset-revisions.json"), stored.ToJsonString());
+            app.Restart();
+            stored = JsonNode.Parse(File.ReadAllText(Path.Combine(resources, "asset-revisions.json")));
+            Assert.Equal(("2", "0", "0"), ((string)stored["en_US"]["logbookdata"], (string)stored["en_US"]["dashboardmodule"], (string)stored["fr_FR"]["menumodule"]));
+
+            // A chosen language stays chosen at the next start.
+            SecureStorage.SetAsync("LanguageKey", "fr_FR").Wait();
+            app.Restart();
+            Assert.Equal("fr_FR", SecureStorage.GetAsync("LanguageKey").Result);
         }
     }
 }

@@ -36,13 +36,16 @@ namespace BralaRa.Common.Behaviors
 
         void HandleTextChanged(object sender, TextChangedEventArgs e)
         {
-            // Clearing the field leaves IsValid and the colour as they were for the last non-empty
-            // text.
+            // An empty field is not valid; its text colour is left as it was.
             if (!String.IsNullOrEmpty(e.NewTextValue))
             {
                 var entry = (Entry)sender;
                 IsValid = IsValidUserId(entry.Text);
                 entry.TextColor = IsValid ? Color.Default : Color.Red;
+            }
+            else
+            {
+                IsValid = false;
             }
         }
 

@@ -39,12 +39,16 @@ namespace BralaRa.Common.Behaviors
 
         void HandleTextChanged(object sender, TextChangedEventArgs e)
         {
-            // An empty field is not re-checked, so IsValid keeps its previous value.
+            // An empty field is not valid; its text colour is left as it was.
             if (!String.IsNullOrEmpty(e.NewTextValue))
             {
                 var entry = (Entry)sender;
                 IsValid = IsValidPhoneNumber(entry.Text);
                 entry.TextColor = IsValid ? Color.Default : Color.Red;
+            }
+            else
+            {
+                IsValid = false;
             }
         }
 

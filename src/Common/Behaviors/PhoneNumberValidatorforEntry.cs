@@ -38,12 +38,16 @@ namespace BralaRa.Common.Behaviors
 
         void HandleTextChanged(object sender, TextChangedEventArgs e)
         {
-            // An empty field skips validation, leaving IsValid and the text colour unchanged.
+            // An empty field is not valid; its text colour is left as it was.
             if (!String.IsNullOrEmpty(e.NewTextValue))
             {
                 var entry = (Entry)sender;
                 IsValid = IsValidPhoneNumber(entry.Text);
                 entry.TextColor = IsValid ? Color.Default : Color.Red;
+            }
+            else
+            {
+                IsValid = false;
             }
         }
 

@@ -81,10 +81,9 @@ namespace BralaRa.ViewModels.Login
                             await SecureStorage.SetAsync("IsLoggedIn", "false");
                             if (Xamarin.Forms.DependencyService.Get<IAuth0Service>().ClearCredentials())
                             {
-                                // Navigation happens before unsubscribe and key removal; if
-                                // unsubscribe throws, the profile keys are left in storage.
+                                // Navigation happens before key removal and unsubscribe; if
+                                // unsubscribe throws, the profile keys are already removed.
                                 await NavigationService.NavigateAsync("LoginPage");
-                                await firebaseInitialization.UnScubscribe();
 
                                 SecureStorage.Remove("email");
                                 SecureStorage.Remove("scope");
@@ -94,6 +93,7 @@ namespace BralaRa.ViewModels.Login
                                 SecureStorage.Remove("updated_at");
                                 SecureStorage.Remove("sub");
                                 SecureStorage.Remove("fcmToken");
+                                await firebaseInitialization.UnScubscribe();
                             }
                         }
 

@@ -107,10 +107,9 @@ namespace BralaRa.ViewModels.Login
                         await SecureStorage.SetAsync("IsLoggedIn", "false");
                         if (Xamarin.Forms.DependencyService.Get<IAuth0Service>().ClearCredentials())
                         {
-                            // Navigates first and unsubscribes afterwards; an exception from
-                            // UnScubscribe leaves the cached profile keys in place.
+                            // Navigates first and unsubscribes after the cached profile keys are
+                            // removed, so an exception from UnScubscribe leaves none of them.
                             await _navigationService.NavigateAsync("LoginPage");
-                            await _firebaseInitialization.UnScubscribe();
 
                             // These removals are synchronous and cover the profile claims cached
                             // at sign-in plus the push token.
@@ -122,6 +121,7 @@ namespace BralaRa.ViewModels.Login
                             SecureStorage.Remove("updated_at");
                             SecureStorage.Remove("sub");
                             SecureStorage.Remove("fcmToken");
+                            await _firebaseInitialization.UnScubscribe();
 
                         }
                         else

@@ -102,10 +102,9 @@ namespace BralaRa.ViewModels.Login
                         await SecureStorage.SetAsync("IsLoggedIn", "false");
                         if (Xamarin.Forms.DependencyService.Get<IAuth0Service>().ClearCredentials())
                         {
-                            // Unsubscribe runs after navigation; if it throws, the later key
-                            // removals do not happen.
+                            // Unsubscribe runs after navigation and the key removals, so if it
+                            // throws, the keys are gone all the same.
                             await _navigationService.NavigateAsync("LoginPage");
-                            await _firebaseInitialization.UnScubscribe();
 
                             SecureStorage.Remove("email");
                             SecureStorage.Remove("scope");
@@ -115,6 +114,7 @@ namespace BralaRa.ViewModels.Login
                             SecureStorage.Remove("updated_at");
                             SecureStorage.Remove("sub");
                             SecureStorage.Remove("fcmToken");
+                            await _firebaseInitialization.UnScubscribe();
                          }
                         else
                             await DisplayAlert(GlobalUtils.Instance.TranslateKeyText("Misc.Error", LanguageResourceIds.DASHBOARDMODULE),

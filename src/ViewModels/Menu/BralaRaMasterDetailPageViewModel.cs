@@ -113,11 +113,11 @@ namespace BralaRa.ViewModels.Menu
                     return;
                 }
                 await NavigationService.NavigateAsync("/LoginPage");
-                await _firebaseInitialization.UnScubscribe();
                 foreach (var key in new[] { "email", "scope", "email_verified", "given_name", "name", "updated_at", "sub", "fcmToken" })
                 {
                     SecureStorage.Remove(key);
                 }
+                await _firebaseInitialization.UnScubscribe();
             }
             catch (Exception ex)
             {

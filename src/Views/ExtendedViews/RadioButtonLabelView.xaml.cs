@@ -10,21 +10,21 @@ namespace BralaRa.Views.ExtendedViews
         ///     Identifies the <see cref="Title" /> BindableProperty
         /// </summary>
         public static readonly BindableProperty TitleProperty =
-            BindableProperty.Create("Title", typeof(string), typeof(LabelEntryView), string.Empty,
+            BindableProperty.Create("Title", typeof(string), typeof(RadioButtonLabelView), string.Empty,
                 BindingMode.TwoWay);
 
         /// <summary>
         ///     Identifies the <see cref="PrimaryOptionText" /> BindableProperty
         /// </summary>
         public static readonly BindableProperty PrimaryOptionTextProperty =
-            BindableProperty.Create("PrimaryOptionText", typeof(string), typeof(LabelEntryView), string.Empty,
+            BindableProperty.Create("PrimaryOptionText", typeof(string), typeof(RadioButtonLabelView), string.Empty,
                 BindingMode.TwoWay);
 
         /// <summary>
         ///     Identifies the <see cref="SecondaryOptionText" /> BindableProperty
         /// </summary>
         public static readonly BindableProperty SecondaryOptionTextProperty =
-            BindableProperty.Create("SecondaryOptionText", typeof(string), typeof(LabelEntryView), string.Empty,
+            BindableProperty.Create("SecondaryOptionText", typeof(string), typeof(RadioButtonLabelView), string.Empty,
                 BindingMode.TwoWay);
 
         /// <summary>
