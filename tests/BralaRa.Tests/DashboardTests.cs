@@ -1,3 +1,4 @@
+using BralaRa.ViewModels.Dashboard;
 using Xamarin.Essentials;
 using Xunit;
 
@@ -21,6 +22,12 @@ namespace BralaRa.Tests
 
             app.Do($"refresh {app.Number("list (pull to refresh)")}");
             Assert.Contains("pH - Aeration pH", app.Screen);
+
+            // The dashboard opened again from the menu polls alone: the replaced one's timer stops.
+            var timer = LiveDataPageViewModel.liveValuesTimer;
+            app.Do("menu");
+            app.Tap("Dashboard");
+            Assert.False(timer.Enabled);
         }
 
         [Fact]
@@ -30,6 +37,7 @@ namespace BralaRa.Tests
             app.Tap("Riverside Wastewater Plant");
             Assert.Contains("Select Plant (SelectPlantPage)", app.Screen);
             Assert.Contains("Riverside Wastewater Plant | (icon_location_grey) | Uferstrasse 12, Weilach", app.Screen);
+            Assert.DoesNotContain("(loading", app.Screen);
 
             app.Tap("Hillside Water Works");
             Assert.Contains("LiveDataPage", app.Screen);

@@ -191,9 +191,11 @@ namespace BralaRa.ViewModels.Dashboard
         /// </summary>
         public LiveDataPageViewModel(INavigationService navigationService) : base(navigationService)
         {
-            // Each instance creates a new timer and stores it in the static field. The first load
-            // runs on a worker thread and is not awaited, so the constructor returns before any
-            // data arrives. The commands below are set up while that load runs.
+            // Each instance releases the timer of the instance before it, so that one stops
+            // polling, and stores a new timer in the static field. The first load runs on a worker
+            // thread and is not awaited, so the constructor returns before any data arrives. The
+            // commands below are set up while that load runs.
+            liveValuesTimer?.Dispose();
             liveValuesTimer = new System.Timers.Timer();
             _navigationService = navigationService;
             Task.Run(async () =>
@@ -279,9 +281,9 @@ namespace BralaRa.ViewModels.Dashboard
                     ObservableCollection<EachSensor> EachRow;
                     List<LiveDashboardUIBindingModel> liveDashboardUIBindingModels;
 
-                    // A null response, or a first gateway with no controllers, gives an empty
-                    // list. Otherwise every gateway is walked.
-                    if (NewLiveDataResponse != null && NewLiveDataResponse[0].Controllers.Count > 0)
+                    // A null or empty response, or a first gateway with no controllers, gives an
+                    // empty list. Otherwise every gateway is walked.
+                    if (NewLiveDataResponse != null && NewLiveDataResponse.Count > 0 && NewLiveDataResponse[0].Controllers.Count > 0)
                     {
                         string tempUnitData;
                         for (int k = 0; k < NewLiveDataResponse.Count; k++)
@@ -426,8 +428,8 @@ namespace BralaRa.ViewModels.Dashboard
                     }
                     else
                     {
-                        // Clears the list when the response is null or its first gateway has no
-                        // controllers.
+                        // Clears the list when the response is null or empty or its first gateway
+                        // has no controllers.
                         NewLiveDataUIBindingResponse = new ObservableCollection<Grouping<LiveDataCompleteModel, LiveDashboardUIBindingModel>>();
                     }
                 }
@@ -443,14 +445,13 @@ namespace BralaRa.ViewModels.Dashboard
         }
 
         /// <summary>
-        /// Starts the load on a worker thread without awaiting it. The loader close and the
-        /// IsRefreshing reset below run straight after, and the readings update when the load
-        /// completes.
+        /// Runs the load on a worker thread and awaits it, so the loader close and the
+        /// IsRefreshing reset below run when the readings have loaded.
         /// </summary>
-        private void ExecuteRefreshCommand()
+        private async void ExecuteRefreshCommand()
         {
             LoaderPageHandler.Instance.StartLoader("Refreshing", null, "");
-            Task.Run(async () =>
+            await Task.Run(async () =>
             {
                 await LoadLiveSensorDataAsync();
             });

@@ -74,9 +74,6 @@ namespace BralaRa.ViewModels.Dashboard
         {
             _navigationService = navigationService;
             SelectPlantTappedCommand = new DelegateCommand<Plant>(SelectPlantTappedCommandExecute);
-            // The list loads in the background without being awaited, so the constructor returns
-            // at once; the loader started in OnNavigatedTo is stopped when this load ends.
-            Task.Run(async () => await BindPlantListAsync());         
         }
         #endregion
 
@@ -101,8 +98,9 @@ namespace BralaRa.ViewModels.Dashboard
                 // stack, so going back does not return to plant selection.
                 await NavigationService.NavigateAsync("/BralaRaMasterDetailPage/NavigationPage/LiveDataPage");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                RaiseException(ex.Message);
             }
         }
         #endregion
@@ -137,7 +135,9 @@ namespace BralaRa.ViewModels.Dashboard
         {
             base.OnNavigatedTo(parameters);
             LoaderPageHandler.Instance.StartLoader(GlobalUtils.Instance.TranslateKeyText("Misc.Loader.LoadingText", GlobalVariables.LanguageResourceIds.DASHBOARDMODULE), null, "");
-            
+            // The list loads in the background without being awaited, after the loader has
+            // started, so the loader is stopped when this load ends.
+            Task.Run(async () => await BindPlantListAsync());
         }      
         public override void OnNavigatedFrom(INavigationParameters parameters)
         {
