@@ -51,6 +51,15 @@ namespace BralaRa.Tests
         /// <summary>Regex match on the screen; a failure shows the whole screen.</summary>
         private static void Shows(TestApp app, string pattern) => Assert.True(Regex.IsMatch(app.Screen, pattern), app.Screen);
 
+        /// <summary>Runs the touches with the device in German: months "Dez.", decimal comma.</summary>
+        private static void InGerman(Action touches)
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try { touches(); }
+            finally { CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = culture; }
+        }
+
         [Fact]
         public void J9_RecordedValuesShowChartAndTableOfYesterdayToToday()
         {
@@ -186,6 +195,52 @@ namespace BralaRa.Tests
             app.Tap("icon_listview_blue");
             Assert.Contains("( Temp °C )", app.Screen);
             Assert.Equal(fahrenheit, FirstSubValue(app.Screen) * 9 / 5 + 32, 1);
+        }
+
+        [Fact]
+        public void InGermanTheChartAndTableLoadAndPage()
+        {
+            using var app = TestApp.SignedIn();
+            InGerman(() =>
+            {
+                OpenRecordedValues(app);
+                Shows(app, @"series ""pH\s+\( pH \)"": \d+ points");
+                app.Tap("icon_listview_blue");
+                app.Tap("icon_arrow_next");
+                Assert.Contains($"Records for {DateTime.Today:dd-MMM-yyyy}", app.Screen);
+            });
+        }
+
+        [Fact]
+        public void InGermanTheCompareChartPlotsDotDecimalReadingsAsTheyAre()
+        {
+            using var app = TestApp.SignedIn();
+            InGerman(() =>
+            {
+                OpenRecordedValues(app);
+                Shows(app, @"series ""pH\s+\( pH \)"": \d+ points, first \([^,]+, \d\.\d+\)");
+                app.Tap("Add parameter");
+                app.Do($"pick {app.Number("picker")} SEN-A102, OX-310, O2");
+                app.Tap("icon_refresh_blue");
+                Shows(app, @"series ""pH\s+\( pH \)"": \d+ points, first \([^,]+, \d\.\d+\)");
+                Shows(app, @"series ""O2\s+\( mg/L \)"": \d+ points, first \([^,]+, \d\.\d+\)");
+            });
+        }
+
+        /// <summary>With no unit stored, as the settings page does, °F counts.</summary>
+        [Fact]
+        public void ATemperatureUnitNeverStoredCountsAsFahrenheit()
+        {
+            using var app = TestApp.SignedIn();
+            Xamarin.Essentials.SecureStorage.Remove("TempUnitSelected");
+            OpenRecordedValues(app);
+            app.Tap("icon_listview_blue");
+            Assert.Contains("( Temp °F )", app.Screen);
+            app.Tap("icon_graph_dark_blue");
+            app.Tap("Add parameter");
+            app.Do($"pick {app.Number("picker")} SEN-A102, OX-310, Temp");
+            app.Tap("icon_refresh_blue");
+            Shows(app, @"series ""Temp\s+\( °F \)"": \d+ points, first \([^,]+, 6\d\.");
         }
     }
 }

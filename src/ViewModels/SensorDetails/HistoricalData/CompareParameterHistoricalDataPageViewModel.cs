@@ -514,14 +514,15 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
             ImgSrcHistoricalData = iconTableView;
             SetInitialPaginationIconStatus();
             // lastSelectedTempUnit stays null until this read completes. The temperature label and
-            // conversion code call Equals on it.
+            // conversion code call Equals on it. A unit never stored counts as °F, as on the
+            // settings page.
             Task.Run(async () => {
                 await GetLastSelectedTempUnit();
             });
         }
         private async Task GetLastSelectedTempUnit() 
         {
-            lastSelectedTempUnit = await SecureStorage.GetAsync("TempUnitSelected");
+            lastSelectedTempUnit = await SecureStorage.GetAsync("TempUnitSelected") ?? "°F";
         }
         void SetInitialStartandEndDates()
         {
@@ -531,8 +532,8 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                 // overwrites SelectedDate and sets the end bounds. The default range is yesterday
                 // to today.
                 SelectedDate = DateTime.Now;
-                EndDate = DateTime.Today.ToString("dd-MMM-yyyy");
-                StartDate = DateTime.Today.AddDays(-1).ToString("dd-MMM-yyyy");
+                EndDate = DateTime.Today.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture);
+                StartDate = DateTime.Today.AddDays(-1).ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture);
                 // Keeps at least one day between the latest start and today, matching
                 // EndMinimumDate = start + 1.
                 StartMaximumDate = DateTime.Today.AddDays(-1);
@@ -1320,7 +1321,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                 for (int row = 0; row < dataPoints.Count; row++)
                 {
                     float tempData;
-                    if (!string.IsNullOrEmpty(dataPoints[row][0]) && !string.IsNullOrEmpty(dataPoints[row][2]) && float.TryParse(dataPoints[row][2], out tempData))
+                    if (!string.IsNullOrEmpty(dataPoints[row][0]) && !string.IsNullOrEmpty(dataPoints[row][2]) && float.TryParse(dataPoints[row][2], NumberStyles.Float, CultureInfo.InvariantCulture, out tempData))
                     {
                         // Converted only when the header unit differs from the chosen unit, as
                         // in the table.
@@ -1351,7 +1352,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                 for (int row = 0; row < graphDataPoints.Count; row++)
                 {
                     double tempData;
-                    if (!string.IsNullOrEmpty(graphDataPoints[row][0]) && !string.IsNullOrEmpty(graphDataPoints[row][1]) && double.TryParse(graphDataPoints[row][1], out tempData))
+                    if (!string.IsNullOrEmpty(graphDataPoints[row][0]) && !string.IsNullOrEmpty(graphDataPoints[row][1]) && double.TryParse(graphDataPoints[row][1], NumberStyles.Float, CultureInfo.InvariantCulture, out tempData))
                     {
                         GraphSecondaryLineSeriesDataSource.Add(new SecondaryItem()
                         {
@@ -1372,7 +1373,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                 for (int row = 0; row < graphDataPoints.Count; row++)
                 {
                     double tempData;
-                    if (!string.IsNullOrEmpty(graphDataPoints[row][0]) && !string.IsNullOrEmpty(graphDataPoints[row][1]) && double.TryParse(graphDataPoints[row][1], out tempData))
+                    if (!string.IsNullOrEmpty(graphDataPoints[row][0]) && !string.IsNullOrEmpty(graphDataPoints[row][1]) && double.TryParse(graphDataPoints[row][1], NumberStyles.Float, CultureInfo.InvariantCulture, out tempData))
                     {
                         GraphPrimaryLineSeriesDataSource.Add(new Item()
                         {

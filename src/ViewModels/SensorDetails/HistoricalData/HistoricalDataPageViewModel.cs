@@ -708,8 +708,8 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                 SelectedDate = DateTime.Now;
                 DateTimeEndDate = DateTime.Now;
                 DateTimeStartDate = DateTime.Today.AddDays(-1);
-                EndDate = DateTime.Today.ToString("dd-MMM-yyyy");
-                StartDate = (DateTime.Today.AddDays(-1)).ToString("dd-MMM-yyyy");
+                EndDate = DateTime.Today.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture);
+                StartDate = (DateTime.Today.AddDays(-1)).ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture);
                 // Keeping the start no later than yesterday leaves room for the end picker, whose
                 // minimum is the day after the start.
                 StartMaximumDate = DateTime.Today.AddDays(-1);
@@ -966,7 +966,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                 {
                     if (!string.IsNullOrEmpty(graphDataPoints[i][0]) && !string.IsNullOrEmpty(graphDataPoints[i][1]))
                     {
-                        if (double.TryParse(graphDataPoints[i][1], out double result))
+                        if (double.TryParse(graphDataPoints[i][1], NumberStyles.Float, CultureInfo.InvariantCulture, out double result))
                         {
                             // X is converted to local time. Y keeps two decimals using
                             // Math.Round's default midpoint-to-even rule. For example, 12.3456
@@ -1239,10 +1239,10 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                     {
                         MainValueColumnTitle = string.Format("  Main Value \n ( {0} )", AllTabularData.Headers[1]);
                     }
-                    // The stored unit is needed whenever Headers[2] contains "Temp". A missing
-                    // value then throws in the checks below and the whole page fails. A unit other
-                    // than °F or °C leaves the sub value title as it was.
-                    var unitValue = await SecureStorage.GetAsync("TempUnitSelected");
+                    // The stored unit is needed whenever Headers[2] contains "Temp". A unit never
+                    // stored counts as °F, as on the settings page. A unit other than °F or °C
+                    // leaves the sub value title as it was.
+                    var unitValue = await SecureStorage.GetAsync("TempUnitSelected") ?? "°F";
                     // Adding Sub value column title as Unit preference for Temperature Sensor
                     if (AllTabularData.Headers[2] != null)
                     {
@@ -1344,7 +1344,8 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                                 }
                                 
                                 // ToggleButtons parses this Date string back with the same
-                                // "dd-MMM-yyyy HH:mm:ss" pattern, so both must change together.
+                                // "dd-MMM-yyyy HH:mm:ss" pattern and the device culture, so both
+                                // must change together.
                                 AllTabularDataPoint.Add(new DataSet()
                                 {
                                     Date = d.AddMilliseconds(longDate).ToLocalTime().ToString("dd-MMM-yyyy HH:mm:ss"),
@@ -1471,7 +1472,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                     {
                         MainValueColumnTitle = string.Format("  Main Value \n ( {0} )", AllTabularData.Headers[1]);
                     }
-                    var unitValue = await SecureStorage.GetAsync("TempUnitSelected");
+                    var unitValue = await SecureStorage.GetAsync("TempUnitSelected") ?? "°F";
                     if (AllTabularData.Headers[2] != null)
                     {
                         if (AllTabularData.Headers[2].Contains("Temp"))
@@ -1612,7 +1613,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
         /// </summary>
         private void ToggleButtons()
         {
-            var totalRecordsInDays = (AllDataPoints != null && AllDataPoints.Count > 0) ? (SelectedEndDate - DateTime.ParseExact(AllDataPoints[0].Date, "dd-MMM-yyyy HH:mm:ss", CultureInfo.InvariantCulture)) : new TimeSpan();
+            var totalRecordsInDays = (AllDataPoints != null && AllDataPoints.Count > 0) ? (SelectedEndDate - DateTime.ParseExact(AllDataPoints[0].Date, "dd-MMM-yyyy HH:mm:ss", CultureInfo.CurrentCulture)) : new TimeSpan();
             int totalDays = totalRecordsInDays.Days;
             if (currentPageNumber <= 0 && totalDays == 0)
             {
