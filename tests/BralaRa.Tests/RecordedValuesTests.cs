@@ -242,5 +242,18 @@ namespace BralaRa.Tests
             app.Tap("icon_refresh_blue");
             Shows(app, @"series ""Temp\s+\( °F \)"": \d+ points, first \([^,]+, 6\d\.");
         }
+
+        /// <summary>"Effluent Turbidity" has a main value only.</summary>
+        [Fact]
+        public void ComparingWithASensorWithoutASubValuePlotsAndListsItsMainValue()
+        {
+            using var app = OpenRecordedValues();
+            app.Tap("Add parameter");
+            app.Do($"pick {app.Number("picker")} SEN-A201, TU-700, Turbidity");
+            app.Tap("icon_refresh_blue");
+            Shows(app, @"series ""Turbidity\s+\( FNU \)"": [1-9]\d* points");
+            app.Tap("icon_listview_blue");
+            Shows(app, $@"{Day(1)} 00:00:00 \|  \| [\d.]+");
+        }
     }
 }

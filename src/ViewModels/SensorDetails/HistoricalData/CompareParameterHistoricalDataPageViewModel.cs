@@ -1006,11 +1006,11 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                     }
                     if (tabularDataComparableSensor.Values != null)
                     {
-                        // If either the chosen parameter or Headers[2] is empty, no comparable
-                        // rows are added.
-                        if(!string.IsNullOrEmpty(selectedComparableSensor[2]) && !string.IsNullOrEmpty(tabularDataComparableSensor.Headers[2]))
+                        // If the chosen parameter is empty, no comparable rows are added. A
+                        // sensor without a sub value (Headers[2] empty) lists its main value.
+                        if(!string.IsNullOrEmpty(selectedComparableSensor[2]))
                         {
-                            if(tabularDataComparableSensor.Headers[2].Split(' ')[0].Trim().Equals(selectedComparableSensor[2].Trim()))
+                            if(!string.IsNullOrEmpty(tabularDataComparableSensor.Headers[2]) && tabularDataComparableSensor.Headers[2].Split(' ')[0].Trim().Equals(selectedComparableSensor[2].Trim()))
                             {
                                 for (int i = dataPoints2.Count - 1; i >= 0; i--)
                                     {
@@ -1097,15 +1097,17 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                     }
                 }
             }
-            catch(Exception)
+            catch(Exception e)
             {
+                RaiseException(e.Message);
             }
         }
         // PAGINATION METHODS
         void SetInitialPaginationIconStatus()
         {
-            // Page 0 state: next enabled, previous shown grey.
+            // Page 0 state: next enabled, previous disabled and shown grey.
             NextButtonEnableState = true;
+            PreviousButtonEnableState = false;
             IconPaginationNext = iconPaginationNextBlue;
             IconPaginationPrevious = iconPaginationPreviousGrey;
             this.currentPageNumber = 0;
@@ -1268,13 +1270,13 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
             {
                 var comaprableSensorParameters = this.ComparableComponent.Split(',');
                 // Axes[2] holds the sub-value label, and here the parameter matches by substring,
-                // while the table compares the first word. If either string is empty, no secondary
+                // while the table compares the first word. If the parameter is empty, no secondary
                 // points or label are set.
-                if(!string.IsNullOrEmpty(comaprableSensorParameters[2]) && !string.IsNullOrEmpty(allSecondaryCurveGraphData.Axes[2]))
+                if(!string.IsNullOrEmpty(comaprableSensorParameters[2]))
                 {
-                    // On a match the secondary curve plots column 2 (sub value); otherwise it
-                    // plots column 1 (main value).
-                    if(allSecondaryCurveGraphData.Axes[2].Contains(comaprableSensorParameters[2].Trim()))
+                    // On a match the secondary curve plots column 2 (sub value); otherwise, and for
+                    // a sensor without a sub value (Axes[2] empty), it plots column 1 (main value).
+                    if(!string.IsNullOrEmpty(allSecondaryCurveGraphData.Axes[2]) && allSecondaryCurveGraphData.Axes[2].Contains(comaprableSensorParameters[2].Trim()))
                     {
                         if (allSecondaryCurveGraphData.Axes[2].Contains("Temp"))
                         {
