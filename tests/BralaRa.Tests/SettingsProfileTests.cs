@@ -1,5 +1,10 @@
+using System;
 using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace BralaRa.Tests
@@ -66,6 +71,41 @@ namespace BralaRa.Tests
             app.Do("back");
             Assert.Contains("Name | Jana Novak", app.Screen);
             Assert.Contains("Phone | +43 6649876543", app.Screen);
+        }
+
+        /// <summary>Replaces Jan's profile on the cloud API, as another client would; returns the one it replaced.</summary>
+        private static JObject ReplaceJansProfile(Func<JObject, JObject> change)
+        {
+            using var http = new HttpClient { BaseAddress = new Uri(Environment.GetEnvironmentVariable("BRALARA_API_URL")) };
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", "tk-jan-92d7f3a6e8");
+            const string route = "api/customers/CUST-3003/users/5f8d0c1a2b3c4d5e6f708195/profile";
+            var old = (JObject)JObject.Parse(http.GetStringAsync(route).Result)["data"];
+            var profile = change((JObject)old.DeepClone());
+            http.PutAsync(route, new StringContent(profile.ToString(), Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
+            return old;
+        }
+
+        /// <summary>A profile whose country (set elsewhere) is not in the app's list saves, keeping its country.</summary>
+        [Fact]
+        public void EditProfileSavesAProfileWhoseCountryIsNotListed()
+        {
+            using var app = TestApp.SignedIn("jan.novak@example.com");
+            var saved = ReplaceJansProfile(p => { p["countryCode"] = "LI"; p["isdCode"] = "+423"; return p; });
+            try
+            {
+                app.Do("menu");
+                app.Tap("jan.novak@example.com");
+                app.Tap("icon_edit_blue_filled");
+                app.Tap("Save");
+                Assert.Contains("Profile updated successfully.", app.Screen);
+                app.Do("answer OK");
+                app.Do("back");
+                Assert.Contains("Phone | +423 ", app.Screen);
+            }
+            finally
+            {
+                ReplaceJansProfile(_ => saved);
+            }
         }
 
         /// <summary>An alternate e-mail must match the e-mail pattern and a phone be 7-15 digits; either

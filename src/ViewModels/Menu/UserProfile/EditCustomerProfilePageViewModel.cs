@@ -232,9 +232,10 @@ namespace BralaRa.ViewModels.Menu.UserProfile
                     userProfile.FamilyName = LastName;
                     userProfile.Email = Email;
                     userProfile.PhoneNumber = PhoneNumber;
-                    // Country and ISD codes come from SelectedCountry.
-                    userProfile.CountryCode = SelectedCountry.code;
-                    userProfile.IsdCode = SelectedCountry.phonecode;
+                    // Country and ISD codes come from SelectedCountry; with none selected (the
+                    // profile's country is not in the list) the profile keeps its own.
+                    userProfile.CountryCode = SelectedCountry?.code ?? userProfile.CountryCode;
+                    userProfile.IsdCode = SelectedCountry?.phonecode ?? userProfile.IsdCode;
                     userProfile.Id = xCloudUserId;
                     userProfile.UpdatedBy = xCloudUserId;
                     userProfile.RoleName = userProfile.RoleName;
