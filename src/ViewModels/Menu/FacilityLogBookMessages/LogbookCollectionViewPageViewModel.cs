@@ -430,8 +430,9 @@ namespace BralaRa.ViewModels.Menu.FacilityLogBookMessages
             }
             catch (System.Exception err)
             {
-                // The loader is stopped here directly, because the finally block skips StopLoader
-                // while IsMakingAPICall is still true.
+                // A failed request is no longer running, so later load-more requests are let
+                // through again.
+                IsMakingAPICall = false;
                 LoaderPageHandler.Instance.StopLoader();
                 RaiseException(err.Message);
             }
@@ -518,8 +519,7 @@ namespace BralaRa.ViewModels.Menu.FacilityLogBookMessages
                         SensorDetails = equipmentDetails,
                         ControllerSensorLogbookEquipmentDetails = ctrlSensorErrCode
                     });
-                    LogBookUIList.Distinct();
-                    LogBookUIList.OrderByDescending(x => x.LogBookId);
+                    LogBookUIList = new ObservableCollection<LogBookUIBindingModel>(LogBookUIList.Distinct().OrderByDescending(x => x.LogBookId));
                     CopyOfLogbookUIList = new ObservableCollection<LogBookUIBindingModel>(LogBookUIList);
                 }
                 // The window moves back one week, and the new end equals the old start, so
