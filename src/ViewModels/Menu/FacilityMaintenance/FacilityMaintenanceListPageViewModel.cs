@@ -101,9 +101,10 @@ namespace BralaRa.ViewModels.Menu.FacilityMaintenance
 
             _navigationService = navigationService;
             SelectMaintenanceTappedCommand = new DelegateCommand<EachFacilityLevelMaintenance>(OnSelectMaintenanceTappedCommandExcecute);
-            // The first load runs on a thread-pool thread and the constructor does not wait for
-            // it, so the list fills in after the page appears.
-            Task.Run(async () =>
+            // The first load runs on the main thread, where the loader and the bound list are
+            // updated, and the constructor does not wait for it, so the list fills in after the
+            // page appears.
+            Device.BeginInvokeOnMainThread(async () =>
             {
                 await GetAllMaintenanceAtPlantLevel();
             });
