@@ -145,7 +145,8 @@ namespace BralaRa.ViewModels.Menu.FacilityLogBookMessages
             // Created before the fetch, because FetchLogBookDetailsFromResourceFile adds to this
             // collection instead of replacing it.
             LogBookUIList = new ObservableCollection<LogBookUIBindingModel>();
-            Task.Run(async () =>
+            // The fetch adds to the bound list, so it runs on the main thread.
+            Device.BeginInvokeOnMainThread(async () =>
             {
                 await GetAllLogBookFromBackend();
             });
@@ -181,14 +182,14 @@ namespace BralaRa.ViewModels.Menu.FacilityLogBookMessages
         public DateTime DateTimeStartDate { get; set; }
         public DateTime DateTimeEndDate { get; set; }
         /// <summary>
-        /// The first window runs from seven days before today's local midnight to today's local
-        /// midnight. Example: with today 10 Mar, the window is 3 Mar 00:00 to 10 Mar 00:00.
+        /// The first window is the last seven days up to now. Example: on 10 Mar at 09:30, the
+        /// window is 3 Mar 09:30 to 10 Mar 09:30.
         /// </summary>
         private void SetStartandEndDates()
         {
             try
             {
-                this.DateTimeEndDate = DateTime.Today;
+                this.DateTimeEndDate = DateTime.Now;
                 this.DateTimeStartDate = DateTimeEndDate.AddDays(-7);
             }
             catch (Exception ex)
@@ -244,8 +245,8 @@ namespace BralaRa.ViewModels.Menu.FacilityLogBookMessages
                         // it again on every path.
                         LoaderPageHandler.Instance.StopLoader();
                         dateRangeText = GlobalUtils.Instance.TranslateKeyText("facilityLogBook.Label.NoNewLogbookMessageText", GlobalVariables.LanguageResourceIds.MENUMODULE) + startDate + GlobalUtils.Instance.TranslateKeyText("Misc.To", GlobalVariables.LanguageResourceIds.DASHBOARDMODULE) + endDate + ".\n" + GlobalUtils.Instance.TranslateKeyText("facilityLogBook.Label.TryLoadMoreText", GlobalVariables.LanguageResourceIds.MENUMODULE);
-                        // The fetch can run on a thread-pool thread (see the constructor's
-                        // Task.Run), so the alert is posted to the main thread.
+                        // The alert is posted to the main thread's queue, so the fetch ends without
+                        // waiting for it.
                         Device.BeginInvokeOnMainThread(async () =>
                         {
                             await DisplayAlert(GlobalUtils.Instance.TranslateKeyText("facilityLogBook.Label.LogbookNotAvailableText", GlobalVariables.LanguageResourceIds.MENUMODULE), dateRangeText, GlobalUtils.Instance.TranslateKeyText("Misc.Ok", GlobalVariables.LanguageResourceIds.DASHBOARDMODULE));
