@@ -131,8 +131,7 @@ namespace BralaRa.ViewModels.Menu.ContactUs
         #region private
        
         /// <summary>
-        /// Address is never set on the model built here, so the Address property is reassigned from
-        /// whatever the model defaults to on each call.
+        /// Every value, the address the map opens included, comes from the menu module's resource text.
         /// </summary>
         private void GetContactDetails()
         {
@@ -141,6 +140,7 @@ namespace BralaRa.ViewModels.Menu.ContactUs
                 PhoneNumber = GlobalUtils.Instance.TranslateKeyText("contactUsMenuPage.label.phoneNumber", LanguageResourceIds.MENUMODULE),
                 EmailAddress = GlobalUtils.Instance.TranslateKeyText("contactUsMenuPage.label.emailid", LanguageResourceIds.MENUMODULE),
                 WebUrl=GlobalUtils.Instance.TranslateKeyText("contactUsMenuPage.label.webUrl", LanguageResourceIds.MENUMODULE),
+                Address = GlobalUtils.Instance.TranslateKeyText("contactUsMenuPage.label.address", LanguageResourceIds.MENUMODULE),
                 USAPhoneNumber= GlobalUtils.Instance.TranslateKeyText("contactUsMenuPage.label.alternatePhoneNumber", LanguageResourceIds.MENUMODULE)
         };
             // Each setter raises PropertyChanged only when the value differs, so reloading
