@@ -154,9 +154,9 @@ namespace BralaRa.ViewModels.Menu.FacilityAlerts
         {
             _navigationService = navigationService;
             SelectFacilityAlertTappedCommand = new DelegateCommand<AlertsUIBindingModel>(OnSelectFacilityAlertTappedCommandExcecute);
-            // The alert list is fetched on a worker thread and not awaited, so the constructor
-            // returns before any data arrives.
-            Task.Run(async () =>
+            // The alert list is fetched on the main thread, where the loader and the bound list
+            // are updated, and not awaited, so the constructor returns before any data arrives.
+            Device.BeginInvokeOnMainThread(async () =>
             {
                 await GetAlertsListAsync();
             });
