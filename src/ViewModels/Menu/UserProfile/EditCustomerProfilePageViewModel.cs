@@ -410,16 +410,16 @@ namespace BralaRa.ViewModels.Menu.UserProfile
             }
         }
         /// <summary>
-        /// The reload runs on a pool thread and is not awaited, so navigation completes at once and
-        /// the form shows cached values until it returns. Errors are handled inside
-        /// GetUserDetailsFromBackend.
+        /// The reload runs on the main thread, where the form's bound values are set, and is not
+        /// awaited, so navigation completes at once and the form shows cached values until it
+        /// returns. Errors are handled inside GetUserDetailsFromBackend.
         /// </summary>
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
             base.OnNavigatedTo(parameters);
 
             //MAKING THIS CALL TO GET UPDATED DETAILS EACH TIME THE PAGE IS OPENED
-            _ = Task.Run(async () =>
+            Device.BeginInvokeOnMainThread(async () =>
               {
                   await GetUserDetailsFromBackend();
               });
