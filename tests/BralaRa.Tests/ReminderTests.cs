@@ -1,11 +1,14 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using BralaRa.Common.Core;
 using BralaRa.Common.SharedResources;
 using BralaRa.Model;
+using BralaRa.ViewModels.SensorDetails.Reminders;
 using Newtonsoft.Json;
+using Xamarin.Forms;
 using Xunit;
 
 namespace BralaRa.Tests
@@ -116,6 +119,30 @@ namespace BralaRa.Tests
             Assert.Contains("button: Save (disabled)", app.Screen);
             app.Do($"type {app.Number("Enter the title")} x");
             Assert.DoesNotContain("button: Save (disabled)", app.Screen);
+            var page = ((NavigationPage)((FlyoutPage)app.Phone.App.MainPage).Detail).CurrentPage;
+            Assert.True(((AddNewReminderPageViewModel)page.BindingContext).SaveReminderCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void AReminderWithTheDefaultStartIsSavedOnAGermanPhone()
+        {
+            using var app = OpenSubMenu();
+            var name = NewName();
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                app.Tap("Set Up Reminders");
+                app.Do($"type {app.Number("Enter the title")} {name}");
+                app.Do($"pick {app.Number("Select interval")} Daily");
+                app.Tap("button: Save");
+                Assert.Contains("SensorSubMenuPage", app.Screen);
+                Assert.Contains(ServerReminders("3100101"), r => r.Title == name);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = culture;
+            }
         }
 
         [Fact]

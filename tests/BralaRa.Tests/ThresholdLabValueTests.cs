@@ -1,4 +1,7 @@
 using System;
+using System.Globalization;
+using BralaRa.ViewModels.SensorDetails.LabValue;
+using Xamarin.Forms;
 using Xunit;
 
 namespace BralaRa.Tests
@@ -117,8 +120,34 @@ namespace BralaRa.Tests
             Assert.Contains("button: Save (disabled)", app.Screen);
             app.Do($"type {app.Number("Enter the Actual Value")} 7.0");
             Assert.DoesNotContain("button: Save (disabled)", app.Screen);
+            var page = ((NavigationPage)((FlyoutPage)app.Phone.App.MainPage).Detail).CurrentPage;
+            Assert.True(((AddNewLabValuePageViewModel)page.BindingContext).SaveLabValueCommand.CanExecute(null));
             app.Do($"type {app.Number("Enter Recorded Value")}");
             Assert.Contains("button: Save (disabled)", app.Screen);
+        }
+
+        [Fact]
+        public void LabValueKeepsTheChosenTimeOnAGermanPhone()
+        {
+            using var app = OpenSensorMenu();
+            app.Tap("Lab Values");
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                app.Tap("icon_jumpto_logmaintenance");
+                var note = "Lab " + Guid.NewGuid().ToString("N").Substring(0, 6);
+                app.Do($"type {app.Number("Enter Recorded Value")} 7");
+                app.Do($"type {app.Number("Enter the Actual Value")} 8");
+                app.Do($"type {app.Number("Enter the description")} {note}");
+                app.Do($"time {app.Number("time:")} 09:15 AM");
+                app.Tap("button: Save");
+                Assert.Matches($@"{note} \| .* 09:15 AM", app.Screen);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = culture;
+            }
         }
     }
 }

@@ -253,7 +253,7 @@ namespace BralaRa.ViewModels.SensorDetails.LabValue
             {
                 return _saveLabValueCommand
                        ?? (_saveLabValueCommand = new Command(() => { ExecuteSaveLabValueCommand(); },
-                           () => false));
+                           () => EnableSaveButton));
             }
         }
 
@@ -290,15 +290,14 @@ namespace BralaRa.ViewModels.SensorDetails.LabValue
             if (LabValueDate == null && LabValueTime == null)
             {
                 // Today and Now already have Local kind, so ToLocalTime leaves them unchanged.
-                // These formats must match the ones SetLabValueTimeStamp parses. Formatting here
-                // uses the current culture while parsing uses the invariant culture, so differing
-                // month names or AM/PM designators make the parse fail.
+                // These formats must match the ones SetLabValueTimeStamp parses, and like that
+                // parse they use the invariant culture's month names and AM/PM designators.
                 DateTime dateTime = System.DateTime.Today;
                 dateTime = dateTime.ToLocalTime();
-                LabValueDate = dateTime.ToString("dd-MMM-yyyy");
+                LabValueDate = dateTime.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture);
                 dateTime = System.DateTime.Now;
                 dateTime = dateTime.ToLocalTime();
-                LabValueTime = dateTime.ToString("hh:mm tt");
+                LabValueTime = dateTime.ToString("hh:mm tt", CultureInfo.InvariantCulture);
             }
         }
 
@@ -313,10 +312,10 @@ namespace BralaRa.ViewModels.SensorDetails.LabValue
             {
                 var parsedDate = DateTime.ParseExact(LabValueDate, "dd-MMM-yyyy",
                     CultureInfo.InvariantCulture);
-                // The date is re-emitted as dd/MM/yyyy with the time appended. "/" is the
-                // culture's date separator, and the Replace turns a "-" separator back into "/" so
-                // that the exact parse succeeds.
-                var labValueDateTime = DateTime.ParseExact(parsedDate.ToString("dd/MM/yyyy").Replace("-", "/")
+                // The date is re-emitted as dd/MM/yyyy with the time appended. Formatted with the
+                // invariant culture, "/" stays "/" whatever the device's date separator, so the
+                // exact parse succeeds.
+                var labValueDateTime = DateTime.ParseExact(parsedDate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture).Replace("-", "/")
                                                            + " " + LabValueTime,
                     "dd/MM/yyyy hh:mm tt",
                     CultureInfo.InvariantCulture);

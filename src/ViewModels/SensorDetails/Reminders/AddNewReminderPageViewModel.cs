@@ -234,7 +234,7 @@ namespace BralaRa.ViewModels.SensorDetails.Reminders
                 return _saveReminderCommand ??
                     (_saveReminderCommand = new Command
                         (() => { ExecuteSaveReminderCommand(); },
-                            () => { return false; }));
+                            () => { return EnableSaveButton; }));
             }
         }
         ICommand _cancelReminderCommand;
@@ -334,14 +334,13 @@ namespace BralaRa.ViewModels.SensorDetails.Reminders
             {
                 DateTime dateTimeInLocal = DateTime.Now;
                 dateTimeInLocal = dateTimeInLocal.ToLocalTime();
-                // These formats are the ones ExecuteSaveReminderCommand parses back. ToString here
-                // uses the current culture, while the parse uses the invariant culture. A device
-                // whose month names or AM/PM markers differ from English can therefore produce
-                // text that later fails to parse.
-                ReminderDate = dateTimeInLocal.ToString("dd-MMM-yyyy");
+                // These formats are the ones ExecuteSaveReminderCommand parses back. Like that
+                // parse, ToString here uses the invariant culture, so the device's month names
+                // and AM/PM markers do not change the text.
+                ReminderDate = dateTimeInLocal.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture);
                 dateTimeInLocal = DateTime.Now;
                 dateTimeInLocal = dateTimeInLocal.ToLocalTime();
-                ReminderTime = dateTimeInLocal.ToString("hh:mm tt");
+                ReminderTime = dateTimeInLocal.ToString("hh:mm tt", CultureInfo.InvariantCulture);
             }
         }
         /// <summary>
@@ -477,12 +476,13 @@ namespace BralaRa.ViewModels.SensorDetails.Reminders
                 reminder.Description = ReminderDescription;
                 // The start instant is rebuilt from the two display strings. ReminderDate is
                 // re-read as "dd-MMM-yyyy" with English month abbreviations and turned into
-                // "dd/MM/yyyy", then joined with ReminderTime and parsed as "dd/MM/yyyy hh:mm tt".
+                // "dd/MM/yyyy" with the invariant culture (so "/" is not the device's date
+                // separator), then joined with ReminderTime and parsed as "dd/MM/yyyy hh:mm tt".
                 // Any change to the formats written in SetCurrentTimeAsReminderTime or
                 // OnNavigatedTo must be mirrored here, or ParseExact throws and the catch below
                 // reports the message instead of saving.
                 DateTime reminderStart = DateTime.ParseExact(
-                                            $"{DateTime.ParseExact(ReminderDate, "dd-MMM-yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString("dd/MM/yyyy").Replace('-', '/')} {ReminderTime}",
+                                            $"{DateTime.ParseExact(ReminderDate, "dd-MMM-yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture).Replace('-', '/')} {ReminderTime}",
                                             "dd/MM/yyyy hh:mm tt", System.Globalization.CultureInfo.InvariantCulture);
                 // The parsed value has Kind Unspecified, so ToUniversalTime treats it as
                 // device-local time. For example, 02:30 PM on a device at UTC+2 is sent as 12:30
