@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -91,6 +92,17 @@ namespace BralaRa.Tests
             }
             app.Tap("Share Sensor Data");
             Assert.Contains("(toast: This feature is not available yet.)", app.Screen);
+        }
+
+        [Fact]
+        public void ARewordedMenuTitleStillOpensItsPage()
+        {
+            using var app = TestApp.SignedIn();
+            var file = Path.Combine(app.DataFolder, "Resources", "Languages", "en_US", "sensormodule.json");
+            File.WriteAllText(file, File.ReadAllText(file).Replace("\"Lab Values\"", "\"Lab Measurements\""));
+            app.Tap("Aeration pH");
+            app.Tap("Lab Measurements");
+            Assert.Contains("(LabValueListPage)", app.Screen);
         }
 
         [Fact]

@@ -448,24 +448,25 @@ namespace BralaRa.ViewModels.SensorDetails.LogBookData
                             // LogBookUIList is bound to the view, and this method can run on a
                             // thread-pool thread when started from the constructor, so items are
                             // added on the main thread.
+                            // IsConverting is set before the conversion is queued, so a load-more
+                            // in between cannot fetch the same week again.
+                            IsConverting = true;
                             Device.BeginInvokeOnMainThread(() =>
                             {
                                 LoaderPageHandler.Instance.StartLoader(GlobalUtils.Instance.TranslateKeyText("Misc.Loader.LoadingText", GlobalVariables.LanguageResourceIds.DASHBOARDMODULE), null, "");
 
-                                IsConverting = true;
                                 FetchLogBookDetailsFromResourceFileAsync(AllLogBookList);
                             });
                         }
                         else
                         {
-                            // An empty week moves the window back seven days and retries through
-                            // the load-more path. IsMakingAPICall is already false here, so its
-                            // guard lets the retry through. The retry is not awaited, and the
-                            // finally block still runs on return.
+                            // An empty week moves the window back seven days and retries here, so
+                            // a window past the 60-day limit reaches the "not available" branch
+                            // below. The finally block still runs on return.
                             AllLogBookList = new ObservableCollection<EachLogbook>();
                             DateTimeEndDate = DateTimeStartDate;
                             DateTimeStartDate = DateTimeStartDate.AddDays(-7);
-                            ExecuteLoadMoreCommand();                            
+                            await GetAllLogBookFromBackend();                            
                             return;                            
                         }
                     }
@@ -487,6 +488,7 @@ namespace BralaRa.ViewModels.SensorDetails.LogBookData
             catch (Exception exp)
             {
                 #region Remove Loader Popup
+                IsMakingAPICall = false;
                 LoaderPageHandler.Instance.StopLoader();
                 RaiseException(exp.Message);
                 #endregion

@@ -265,44 +265,42 @@ namespace BralaRa.ViewModels.SensorDetails.SensorMenus
            
         }
         /// <summary>
-        /// A null menu item throws inside the try, and the empty catch swallows it. A title that
+        /// A null menu item throws inside the try, and the empty catch swallows it. An icon that
         /// matches no case does nothing.
         /// </summary>
         private void SensorMenuTappedCommandExecute(SensorMenu menuItem)
         {
             try
             {
-                // This compares the translated Title with English literals. A tap navigates only
-                // when the resource text equals one of these strings exactly. If a resource key's
-                // text changes, or another language returns different text, the tap silently does
-                // nothing.
-                switch (menuItem.Title)
+                // The item is told by its icon, which GetMenuItemsforSensorMenuPage sets once per
+                // item and no language changes; the Title is translated text.
+                switch (menuItem.Icon)
                 {
-                    case "View Recorded Values":
+                    case "icon_graph_dark_blue":
                         NavigateToSensorMenuItemPage("HistoricalDataPage");
                         break;
-                    case "Alerts And Suggested Maintenance":
+                    case "icon_alert_dark_blue":
                         NavigateToSensorMenuItemPage("SensorSubMenuPage");
                         break;
 
-                    case "View Logbook Messages":
+                    case "icon_logbook_dark_blue":
                         NavigateToSensorMenuItemPage("LogBookListPage");
                         break;
 
-                    case "View Sensor Settings":
+                    case "icon_sensor_setting_dark_blue":
                         NavigateToSensorMenuItemPage("SensorSettingsPage");
                         break;
                     // Share Sensor Data and FAQs both show the same feature-not-implemented snack
                     // bar and do not navigate.
-                    case "Share Sensor Data":
+                    case "icon_share_dark_blue":
                         ShowSnackBarMessage();
                         break;
 
-                    case "Lab Values":
+                    case "icon_calibration_dark_blue":
                         NavigateToSensorMenuItemPage("LabValueListPage");
                         break;
 
-                    case "FAQs":
+                    case "icon_faq_dark_blue":
                         ShowSnackBarMessage();
                         break;
                 }
@@ -339,9 +337,9 @@ namespace BralaRa.ViewModels.SensorDetails.SensorMenus
                 // throws here and is swallowed below.
                 string hash = StorageContainer.Instance.newliveValue.SensorEquipmentIotId;
                 MaintenanceResponse maintenance = await APIController.Instance.GetLastMaintenanceDataAsync(hash);
-                // A null response and a MinValue timestamp both show the same no-last-maintenance
-                // text.
-                if(maintenance != null)
+                // A null response, a response without data and a MinValue timestamp all show the
+                // same no-last-maintenance text.
+                if(maintenance?.Data != null)
                 {
                     // A timestamp whose date equals DateTime.MinValue, as a default value has,
                     // counts as no maintenance logged.
