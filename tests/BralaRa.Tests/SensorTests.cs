@@ -103,6 +103,13 @@ namespace BralaRa.Tests
             app.Tap("Aeration pH");
             app.Tap("Lab Measurements");
             Assert.Contains("(LabValueListPage)", app.Screen);
+
+            file = Path.Combine(app.DataFolder, "Resources", "Languages", "en_US", "sensorsubmodule.json");
+            File.WriteAllText(file, File.ReadAllText(file).Replace("\"Set Up Reminders\"", "\"New Reminder\""));
+            app.Do("back");
+            app.Tap("Alerts And Suggested Maintenance");
+            app.Tap("New Reminder");
+            Assert.Contains("(AddNewReminderPage)", app.Screen);
         }
 
         [Fact]

@@ -243,34 +243,32 @@ namespace BralaRa.ViewModels.SensorDetails
 		{
 			try
 			{
-				// Menu items are matched on their exact Title text, so these strings must equal
-				// the titles from SensorDetailsSubMenuItems. A title with no case does nothing. A
-				// null item throws here, and the error is shown through RaiseException.
-				switch (menuItem.Title)
+				// Menu items are told by their icon, which SensorDetailsSubMenuItems sets and no
+				// language changes; the two threshold items share one, and only "Threshold Alarm"
+				// has an untranslated title. An icon with no case does nothing. A null item throws
+				// here, and the error is shown through RaiseException.
+				switch (menuItem.Icon)
 				{
-					case "Sensor Alerts":
+					case "icon_alert_bell_dark_blue":
 						NavigateToSensorMenuItemPage("AlertsListPage");
 						break;
-					case "Suggested Maintenance":
+					case "icon_suggested_maintenance_dark_blue":
 						ShowSnackBarMessage();
 						break;
-					case "Log Maintenance":
+					case "icon_plus_dark_blue":
 						NavigateToSensorMenuItemPage("AddNewMaintenancePage");
 						break;
-					case "View Maintenance History":
+					case "icon_maintenance_dark_blue":
 						NavigateToSensorMenuItemPage("AllMaintenanceListPage");
 						break;
-					case "Set Up Reminders":
+					case "icon_reminder_clock_dark_blue":
 						NavigateToSensorMenuItemPage("AddNewReminderPage");
 						break;
-					case "View Customized Reminders":
+					case "icon_reminders_dark_blue":
 						NavigateToSensorMenuItemPage("RemindersListPage");
 						break;
-					case "Manage Threshold":
-						NavigateToSensorMenuItemPage("ThresholdAlarmsListPage");
-						break;
-					case "Threshold Alarm":
-						NavigateToSensorMenuItemPage("ActivePastAlarmTabbedPage");
+					case "icon_threshold_dark_blue":
+						NavigateToSensorMenuItemPage(menuItem.Title == "Threshold Alarm" ? "ActivePastAlarmTabbedPage" : "ThresholdAlarmsListPage");
 						break;
 				}
 			}

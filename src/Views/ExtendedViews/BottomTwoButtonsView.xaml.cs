@@ -9,8 +9,8 @@ namespace BralaRa.Views.ExtendedViews
     /// A secondary (cancel/delete) and a primary (save/send) button side by side. The commands
     /// are run from the Clicked handlers rather than bound to Button.Command: EnablePrimaryButton
     /// alone decides whether the primary button acts (and greys it out when false), and the
-    /// command runs whatever its CanExecute answers. The add pages rely on this: their save
-    /// commands answer CanExecute with false while EnableSaveButton drives the button.
+    /// command runs whatever its CanExecute answers. The add pages' save commands answer
+    /// CanExecute with EnableSaveButton, which also drives the button.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BottomTwoButtonsView : ContentView
