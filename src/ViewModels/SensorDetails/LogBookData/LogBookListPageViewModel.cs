@@ -578,8 +578,7 @@ namespace BralaRa.ViewModels.SensorDetails.LogBookData
                         LogbookTypeWithErrorCode = logbookTypeWithErrorCode,
                         SensorDetails = sensorDetail
                     });
-                    LogBookUIList.Distinct();
-                    LogBookUIList.OrderByDescending(x => x.LogBookId);
+                    LogBookUIList = new ObservableCollection<LogBookUIBindingModel>(LogBookUIList.Distinct().OrderByDescending(x => x.LogBookId));
 
                     CopyOfLogbookUIList = new ObservableCollection<LogBookUIBindingModel>(LogBookUIList);
                 }
