@@ -410,11 +410,12 @@ namespace BralaRa.ViewModels.Menu.FacilityLogBookMessages
                         {
                             // For an empty week the window moves one week back and the next week
                             // is tried at once. Empty weeks are skipped this way until entries are
-                            // found or the 60-day limit stops the chain.
+                            // found or the 60-day limit stops the chain, where a plant with no
+                            // entries at all gets the "not available" alert.
                             AllLogBookList = new ObservableCollection<EachLogbook>();
                             DateTimeEndDate = DateTimeStartDate;
                             DateTimeStartDate = DateTimeStartDate.AddDays(-7);
-                            ExecuteLoadMoreCommand();
+                            await GetAllLogBookFromBackend();
                         }
                     }
                 }
