@@ -315,10 +315,10 @@ namespace BralaRa.ViewModels.SensorDetails
 				// resulting exception is shown through RaiseException.
 				string iotId = StorageContainer.Instance.newliveValue.SensorEquipmentIotId;
 				MaintenanceResponse response = await Services.APIController.Instance.GetLastMaintenanceDataAsync(iotId);
-				if (response != null)
+				if (response?.Data != null)
 				{
 					// A timestamp whose date equals DateTime.MinValue is shown the same way as a
-					// null response, with the translated no-maintenance text.
+					// null response or one without data, with the translated no-maintenance text.
 					if (response.Data.LogTimestamp.Date == DateTime.MinValue)
 					{
 						LastMaintenanceDate = GlobalUtils.Instance.TranslateKeyText("Misc.NoLastMaintenance", LanguageResourceIds.DASHBOARDMODULE);
