@@ -51,15 +51,6 @@ namespace BralaRa.Tests
         /// <summary>Regex match on the screen; a failure shows the whole screen.</summary>
         private static void Shows(TestApp app, string pattern) => Assert.True(Regex.IsMatch(app.Screen, pattern), app.Screen);
 
-        /// <summary>Runs the touches with the device in German: months "Dez.", decimal comma.</summary>
-        private static void InGerman(Action touches)
-        {
-            var culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
-            try { touches(); }
-            finally { CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = culture; }
-        }
-
         [Fact]
         public void J9_RecordedValuesShowChartAndTableOfYesterdayToToday()
         {
@@ -201,7 +192,7 @@ namespace BralaRa.Tests
         public void InGermanTheChartAndTableLoadAndPage()
         {
             using var app = TestApp.SignedIn();
-            InGerman(() =>
+            TestApp.InGerman(() =>
             {
                 OpenRecordedValues(app);
                 Shows(app, @"series ""pH\s+\( pH \)"": \d+ points");
@@ -215,7 +206,7 @@ namespace BralaRa.Tests
         public void InGermanTheCompareChartPlotsDotDecimalReadingsAsTheyAre()
         {
             using var app = TestApp.SignedIn();
-            InGerman(() =>
+            TestApp.InGerman(() =>
             {
                 OpenRecordedValues(app);
                 Shows(app, @"series ""pH\s+\( pH \)"": \d+ points, first \([^,]+, \d\.\d+\)");

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
@@ -128,9 +127,7 @@ namespace BralaRa.Tests
         {
             using var app = OpenSubMenu();
             var name = NewName();
-            var culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
-            try
+            TestApp.InGerman(() =>
             {
                 app.Tap("Set Up Reminders");
                 app.Do($"type {app.Number("Enter the title")} {name}");
@@ -138,11 +135,7 @@ namespace BralaRa.Tests
                 app.Tap("button: Save");
                 Assert.Contains("SensorSubMenuPage", app.Screen);
                 Assert.Contains(ServerReminders("3100101"), r => r.Title == name);
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = culture;
-            }
+            });
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -87,6 +88,15 @@ namespace BralaRa.Tests
             var line = Screen.Split('\n').FirstOrDefault(l => l.Contains(text) && Regex.IsMatch(l, @"^\s*\[\d+\]"));
             Assert.True(line != null, $"no element \"{text}\" on the screen:\n{Screen}");
             return int.Parse(Regex.Match(line, @"\[(\d+)\]").Groups[1].Value);
+        }
+
+        /// <summary>Runs the touches with the device in German: months "Dez.", decimal comma.</summary>
+        public static void InGerman(Action touches)
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try { touches(); }
+            finally { CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = culture; }
         }
 
         public void Dispose()

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using BralaRa.ViewModels.SensorDetails.LabValue;
 using Xamarin.Forms;
 using Xunit;
@@ -131,9 +130,7 @@ namespace BralaRa.Tests
         {
             using var app = OpenSensorMenu();
             app.Tap("Lab Values");
-            var culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
-            try
+            TestApp.InGerman(() =>
             {
                 app.Tap("icon_jumpto_logmaintenance");
                 var note = "Lab " + Guid.NewGuid().ToString("N").Substring(0, 6);
@@ -143,11 +140,7 @@ namespace BralaRa.Tests
                 app.Do($"time {app.Number("time:")} 09:15 AM");
                 app.Tap("button: Save");
                 Assert.Matches($@"{note} \| .* 09:15 AM", app.Screen);
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = culture;
-            }
+            });
         }
     }
 }
