@@ -73,7 +73,7 @@ namespace BralaRa.ViewModels.Login
                         {
                             // Drops the first six characters of the subject; a value shorter than
                             // six throws and is reported through RaiseException.
-                            userId = Convert.ToString(UserId).Substring(6);
+                            userId = UserId.Substring(6);
 
 
                             // Set before credentials are cleared, so if clearing fails the flag

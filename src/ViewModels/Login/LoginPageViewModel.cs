@@ -105,7 +105,7 @@ namespace BralaRa.ViewModels.Login
                             // runs. It drops six characters from "sub"; a shorter value throws and
                             // the sign-in aborts.
                             if (userId != null)
-                                userId = UserId != null ? UserId.ToString().Substring(6) : null;
+                                userId = UserId != null ? UserId.Substring(6) : null;
 
                             // A failed registration only shows an alert; the user still goes on to
                             // the dashboard.
