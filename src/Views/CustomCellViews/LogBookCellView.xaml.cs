@@ -10,15 +10,15 @@ namespace BralaRa.Views.CustomCellViews
         public static readonly BindableProperty LogBookTitleProperty = BindableProperty.Create("LogBookTitle", typeof(string), typeof(LogBookCellView), string.Empty, BindingMode.TwoWay,
            propertyChanged: (b, o, n) =>
            {
-               var trxn = b as LogBookCellView;
-               trxn.LogBookTitle = (string)n;
+               var view = b as LogBookCellView;
+               view.LogBookTitle = (string)n;
            });
 
         public static readonly BindableProperty LogBookDescriptionProperty = BindableProperty.Create("LogBookDescription", typeof(string), typeof(LogBookCellView), string.Empty, BindingMode.TwoWay,
             propertyChanged: (b, o, n) =>
             {
-                var trxn = b as LogBookCellView;
-                trxn.LogBookDescription = (string)n;
+                var view = b as LogBookCellView;
+                view.LogBookDescription = (string)n;
             });
 
         /// <summary>
@@ -28,8 +28,8 @@ namespace BralaRa.Views.CustomCellViews
         public static readonly BindableProperty LogBookDateProperty = BindableProperty.Create("LogBookDate", typeof(string), typeof(LogBookCellView), string.Empty, BindingMode.TwoWay,
             propertyChanged: (b, o, n) =>
             {
-                var trxn = b as LogBookCellView;
-                trxn.LogBookDate = (string)n;
+                var view = b as LogBookCellView;
+                view.LogBookDate = (string)n;
             });
 
         public LogBookCellView()
