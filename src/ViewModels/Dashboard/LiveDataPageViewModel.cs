@@ -300,9 +300,7 @@ namespace BralaRa.ViewModels.Dashboard
                                 dashboard = new LiveDataCompleteModel();
                                 EachRow = new ObservableCollection<EachSensor>();
 
-                                var sensor = eachController?.Sensors;
-
-                                EachRow = sensor;
+                                EachRow = eachController?.Sensors;
 
                                 liveDashboardUIBindingModels = new List<LiveDashboardUIBindingModel>();
 
@@ -360,18 +358,16 @@ namespace BralaRa.ViewModels.Dashboard
                                                     // whatever the device locale. A null or non-numeric
                                                     // value throws, which ends the whole load in the
                                                     // catch below and clears the list.
-                                                    var tempVal =
+                                                    subValue =
                                                         UnitConversionHandler.Instance.ConvertTemperature(
                                                       float.Parse(subValue,
-                                                      CultureInfo.InvariantCulture.NumberFormat), UnitConversionHandler.TemperatureUnit.Fahrenheit);
-                                                    subValue = tempVal.ToString();
+                                                      CultureInfo.InvariantCulture.NumberFormat), UnitConversionHandler.TemperatureUnit.Fahrenheit).ToString();
                                                     subUOM = "°F";
                                                 }
                                                 else if (tempUnitData.Equals("°C"))
                                                 {
-                                                    var tempVal = UnitConversionHandler.Instance.ConvertTemperature(
-                                                   float.Parse(subValue, CultureInfo.InvariantCulture.NumberFormat), UnitConversionHandler.TemperatureUnit.Celsius);
-                                                    subValue = tempVal.ToString();
+                                                    subValue = UnitConversionHandler.Instance.ConvertTemperature(
+                                                   float.Parse(subValue, CultureInfo.InvariantCulture.NumberFormat), UnitConversionHandler.TemperatureUnit.Celsius).ToString();
                                                     subUOM = "°C";
                                                 }
                                             }
@@ -414,8 +410,7 @@ namespace BralaRa.ViewModels.Dashboard
                                     headerList.Add(dashboard);
                                     // The grouping copies the rows as they stand after the state
                                     // pass above.
-                                    var sorted = new Grouping<LiveDataCompleteModel, LiveDashboardUIBindingModel>(dashboard, dashboard.LiveDataValues);
-                                    liveDataUIBindingResponse.Add(sorted);
+                                    liveDataUIBindingResponse.Add(new Grouping<LiveDataCompleteModel, LiveDashboardUIBindingModel>(dashboard, dashboard.LiveDataValues));
                                 }
 
                             }
