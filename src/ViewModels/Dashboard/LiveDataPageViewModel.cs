@@ -289,17 +289,11 @@ namespace BralaRa.ViewModels.Dashboard
                         for (int k = 0; k < NewLiveDataResponse.Count; k++)
                         {
                             var eachXgateway = NewLiveDataResponse[k];
-                            var controllerDataSet = new ObservableCollection<Controller>();
-
-                            // The new collection above is replaced by the gateway's own controller
-                            // list.
-                            controllerDataSet = eachXgateway?.Controllers;
+                            var controllerDataSet = eachXgateway?.Controllers;
 
                             foreach (var eachController in controllerDataSet)
                             {
                                 dashboard = new LiveDataCompleteModel();
-                                EachRow = new ObservableCollection<EachSensor>();
-
                                 EachRow = eachController?.Sensors;
 
                                 liveDashboardUIBindingModels = new List<LiveDashboardUIBindingModel>();
@@ -405,7 +399,6 @@ namespace BralaRa.ViewModels.Dashboard
 
                                     // The group header shows the controller's name.
                                     dashboard.ListHeaderTitle = eachController?.ControllerName;
-                                    dashboard.LiveDataValues = new List<LiveDashboardUIBindingModel>();
                                     dashboard.LiveDataValues = liveDashboardUIBindingModels;
                                     headerList.Add(dashboard);
                                     // The grouping copies the rows as they stand after the state
