@@ -229,9 +229,7 @@ namespace BralaRa.ViewModels.Menu.FacilityLogBookMessages
                     // The banner runs from the oldest window start loaded so far to the current
                     // date. It therefore covers every week now in the list, not just the last
                     // fetch.
-                    string temp = GlobalUtils.Instance.TranslateKeyText("facilityLogBook.Label.ShowingDataFromText", GlobalVariables.LanguageResourceIds.MENUMODULE) + DateTimeStartDate.ToString("dd-MMM-yyyy") + GlobalUtils.Instance.TranslateKeyText("Misc.To",GlobalVariables.LanguageResourceIds.DASHBOARDMODULE) +DateTime.Now.ToString("dd-MMM-yyyy");                   
-
-                    DateRangeInfoMessage = temp;
+                    DateRangeInfoMessage = GlobalUtils.Instance.TranslateKeyText("facilityLogBook.Label.ShowingDataFromText", GlobalVariables.LanguageResourceIds.MENUMODULE) + DateTimeStartDate.ToString("dd-MMM-yyyy") + GlobalUtils.Instance.TranslateKeyText("Misc.To",GlobalVariables.LanguageResourceIds.DASHBOARDMODULE) +DateTime.Now.ToString("dd-MMM-yyyy");                   
 
                     // A week with messages is appended. An empty week shows an alert that names
                     // only that window and suggests loading more.
@@ -277,9 +275,9 @@ namespace BralaRa.ViewModels.Menu.FacilityLogBookMessages
                     // Only the first five characters of the error code key the title and
                     // description lookups. A shorter code throws; the catch reports it and the
                     // rest of the batch is not added.
-                    string temp = currentlogbook.ErrorCode.Substring(0, 5);
+                    string logCode = currentlogbook.ErrorCode.Substring(0, 5);
                     string logbookdescription = string.Empty;
-                    string resourceValues = GlobalUtils.Instance.TranslateKeyDescriptionForLogbook(temp + ".description", GlobalVariables.LanguageResourceIds.LOGBOOKCODES);
+                    string resourceValues = GlobalUtils.Instance.TranslateKeyDescriptionForLogbook(logCode + ".description", GlobalVariables.LanguageResourceIds.LOGBOOKCODES);
 
                     if (!string.IsNullOrEmpty(resourceValues))
                     {
@@ -320,7 +318,7 @@ namespace BralaRa.ViewModels.Menu.FacilityLogBookMessages
                     }
                     this.LogBookUIList.Add(new LogBookUIBindingModel()
                     {
-                        LogBookTitle = GlobalUtils.Instance.TranslateKeyTitleForLogbook(temp + ".title", GlobalVariables.LanguageResourceIds.LOGBOOKCODES),
+                        LogBookTitle = GlobalUtils.Instance.TranslateKeyTitleForLogbook(logCode + ".title", GlobalVariables.LanguageResourceIds.LOGBOOKCODES),
                         LogBookDescription = logbookdescription,
                         LogBookDateTime = dtDateTime.AddSeconds(currentlogbook.EpochTime).ToLocalTime().ToString("dd-MMM-yyyy hh:mm tt"),
                         ControllerName = currentlogbook.ControllerName,
