@@ -137,12 +137,12 @@ namespace BralaRa.ViewModels.Menu.FacilityLogBookMessages
         private void BindNavigationBarItems()
         {
            
-            LogBookUIBindingModel _tempBinding = StorageContainer.Instance.tempValue as LogBookUIBindingModel;
-            if(_tempBinding != null)
+            LogBookUIBindingModel selectedLogbook = StorageContainer.Instance.tempValue as LogBookUIBindingModel;
+            if(selectedLogbook != null)
             {
                 // Shows the prefixed code built by the listing page, e.g. "SYS - " plus the error
                 // code for system messages.
-                LogbookDetails = _tempBinding.LogbookTypeWithErrorCode;
+                LogbookDetails = selectedLogbook.LogbookTypeWithErrorCode;
             }
 
             this.FacilityName = StorageContainer.Instance.selectedPlantName;

@@ -140,11 +140,11 @@ namespace BralaRa.ViewModels.Menu.FacilityMaintenance
 
         private void BindNavigationBarItems()
         {
-            EachFacilityLevelMaintenance _tempMaintenance = StorageContainer.Instance.tempValue as EachFacilityLevelMaintenance;
-            if (_tempMaintenance != null)
+            EachFacilityLevelMaintenance selectedMaintenance = StorageContainer.Instance.tempValue as EachFacilityLevelMaintenance;
+            if (selectedMaintenance != null)
             {
                 // Example: equipment "Pump" with model "X2" gives "Pump - X2".
-                this.SensorName = _tempMaintenance?.EquipmentName + " - " + _tempMaintenance?.EquipmentModel;                                          
+                this.SensorName = selectedMaintenance?.EquipmentName + " - " + selectedMaintenance?.EquipmentModel;                                          
             }
             // The plant name is set even when no record was handed over.
             this.FacilityName = StorageContainer.Instance.selectedPlantName;
@@ -152,17 +152,17 @@ namespace BralaRa.ViewModels.Menu.FacilityMaintenance
 
         private void GetSelectedMaintenanceDetails()
         {
-            EachFacilityLevelMaintenance _tempMaintenance = StorageContainer.Instance.tempValue as EachFacilityLevelMaintenance;
-            if (_tempMaintenance != null)
+            EachFacilityLevelMaintenance selectedMaintenance = StorageContainer.Instance.tempValue as EachFacilityLevelMaintenance;
+            if (selectedMaintenance != null)
             {
-                this.MaintenanceTitle = _tempMaintenance?.Title;
-                this.MaintenanceDescription = _tempMaintenance?.Description;
-                this.MaintenancePerformedOn = _tempMaintenance?.LogTimestamp.ToString();
-                this.MaintenancePerformedBy = _tempMaintenance?.UpdatedBy.ToString();
+                this.MaintenanceTitle = selectedMaintenance?.Title;
+                this.MaintenanceDescription = selectedMaintenance?.Description;
+                this.MaintenancePerformedOn = selectedMaintenance?.LogTimestamp.ToString();
+                this.MaintenancePerformedBy = selectedMaintenance?.UpdatedBy.ToString();
                 // The list page has already rewritten NetworkName on the same object, so this
                 // shows the combined network, controller and equipment label rather than the bare
                 // network name.
-                this.NetworkAndControllerName = _tempMaintenance?.NetworkName;
+                this.NetworkAndControllerName = selectedMaintenance?.NetworkName;
             }
         }
 
