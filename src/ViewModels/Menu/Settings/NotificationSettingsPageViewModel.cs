@@ -17,7 +17,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Application = Xamarin.Forms.Application;
-using Command = System.Windows.Input.ICommand;
+using ICommand = System.Windows.Input.ICommand;
 
 namespace BralaRa.ViewModels.Menu.Settings
 {
@@ -208,8 +208,8 @@ namespace BralaRa.ViewModels.Menu.Settings
             }
         }
 
-        private Command _saveCommand;
-        public Command SaveCommand
+        private ICommand _saveCommand;
+        public ICommand SaveCommand
         {
             get
             {
