@@ -333,10 +333,10 @@ namespace BralaRa.ViewModels.SensorDetails.SensorMenus
             try
             {
                 LoaderPageHandler.Instance.StartLoader("", null, "");
-                // The hash goes to the API as it is, even when it is null. A null newliveValue
+                // The IoT id goes to the API as it is, even when it is null. A null newliveValue
                 // throws here and is swallowed below.
-                string hash = StorageContainer.Instance.newliveValue.SensorEquipmentIotId;
-                MaintenanceResponse maintenance = await APIController.Instance.GetLastMaintenanceDataAsync(hash);
+                string iotId = StorageContainer.Instance.newliveValue.SensorEquipmentIotId;
+                MaintenanceResponse maintenance = await APIController.Instance.GetLastMaintenanceDataAsync(iotId);
                 // A null response, a response without data and a MinValue timestamp all show the
                 // same no-last-maintenance text.
                 if(maintenance?.Data != null)

@@ -224,7 +224,7 @@ namespace BralaRa.ViewModels.SensorDetails.SensorSettings
 
         /// <summary>
         /// This is async void and nothing awaits it, so every exception has to be handled inside.
-        /// The finally block stops the loader on every path, including a null hash and a failed
+        /// The finally block stops the loader on every path, including a null IoT id and a failed
         /// request.
         /// </summary>
         private async void GetSensorSettingsData()
@@ -234,12 +234,12 @@ namespace BralaRa.ViewModels.SensorDetails.SensorSettings
                 LoaderPageHandler.Instance.StartLoader(GlobalUtils.Instance.TranslateKeyText("Misc.Loader.LoadingText", GlobalVariables.LanguageResourceIds.DASHBOARDMODULE),null, "");
                 // If newliveValue is null this line throws, and the catch below passes that
                 // exception's message to RaiseException.
-                string hash = StorageContainer.Instance.newliveValue.SensorEquipmentIotId;
-                // When the hash is null no request is made, and every bound field keeps its
+                string iotId = StorageContainer.Instance.newliveValue.SensorEquipmentIotId;
+                // When the IoT id is null no request is made, and every bound field keeps its
                 // previous value.
-                if(hash != null)
+                if(iotId != null)
                 {
-                    SensorData = await APIController.Instance.GetSensorSettingsDataAsync(hash);
+                    SensorData = await APIController.Instance.GetSensorSettingsDataAsync(iotId);
                     if(SensorData != null)
                     {
                         // A null name from the API does not overwrite SensorName, so any earlier
