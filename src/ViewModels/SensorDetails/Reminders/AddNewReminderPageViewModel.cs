@@ -624,13 +624,13 @@ namespace BralaRa.ViewModels.SensorDetails.Reminders
                     // culture in both directions. The Kind is then lost, so ToLocalTime treats the
                     // value as UTC only if it parses back as Unspecified or Utc. The two copies
                     // are identical.
-                    DateTime abc = Convert.ToDateTime(newReminder.StartDateTime.ToString());
-                    DateTime abc2 = Convert.ToDateTime(newReminder.StartDateTime.ToString());
+                    DateTime startForDate = Convert.ToDateTime(newReminder.StartDateTime.ToString());
+                    DateTime startForTime = Convert.ToDateTime(newReminder.StartDateTime.ToString());
                     // Formats with the invariant culture so the strings match the ParseExact
                     // patterns used when saving.
-                    string date = abc.ToLocalTime().ToString("dd-MMM-yyyy",
+                    string date = startForDate.ToLocalTime().ToString("dd-MMM-yyyy",
                                         CultureInfo.InvariantCulture);
-                    string time = abc2.ToLocalTime().ToString("hh:mm tt",
+                    string time = startForTime.ToLocalTime().ToString("hh:mm tt",
                                         CultureInfo.InvariantCulture);
                     ReminderDate = date;
                     ReminderTime = time;

@@ -197,8 +197,8 @@ namespace BralaRa.ViewModels.SensorDetails.Reminders
                 // stay unchanged.
                 var IsActive = SelectedReminder.IsActive;
                 var reminderId = SelectedReminder.ReminderId;
-                var canEdit = await APIController.Instance.ToggleReminderStatus(reminderId, IsActive);
-                if (canEdit)
+                var isToggled = await APIController.Instance.ToggleReminderStatus(reminderId, IsActive);
+                if (isToggled)
                 {
                     // The flag is inverted first, so the alert, label and icon follow the new
                     // state: a reminder switched on shows "Reminder is On" and offers "Disable".
