@@ -167,14 +167,14 @@ namespace BralaRa.ViewModels.SensorDetails.Maintenance
 
         private void GetSelectedMaintenanceDetails()
         {
-            Model.Maintenance _tempMaintenance = StorageContainer.Instance.tempValue as Model.Maintenance;
-            if (_tempMaintenance != null)
+            Model.Maintenance selectedMaintenance = StorageContainer.Instance.tempValue as Model.Maintenance;
+            if (selectedMaintenance != null)
             {
-                this.MaintenanceTitle = _tempMaintenance.Title;
-                this.MaintenanceDescription = _tempMaintenance.Description;
-                this.MaintenanceServiceBy = _tempMaintenance.ServiceBy;
+                this.MaintenanceTitle = selectedMaintenance.Title;
+                this.MaintenanceDescription = selectedMaintenance.Description;
+                this.MaintenanceServiceBy = selectedMaintenance.ServiceBy;
                 // The page shows the date as given, so it is formatted here as the list shows it.
-                this.MaintenanceDate = _tempMaintenance.LogTimestamp.ToLocalTime().ToString("dd-MMM-yyyy hh:mm tt");
+                this.MaintenanceDate = selectedMaintenance.LogTimestamp.ToLocalTime().ToString("dd-MMM-yyyy hh:mm tt");
             }
         }
     }
