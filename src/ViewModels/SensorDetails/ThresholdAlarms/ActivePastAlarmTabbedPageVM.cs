@@ -112,7 +112,7 @@ namespace BralaRa.ViewModels.SensorDetails.ThresholdAlarms
 			// Every Date is stamped with DateTime.Now when the list is built, so each refresh
 			// moves all of them to the refresh moment. The format uses a 12-hour clock with an
 			// AM/PM marker.
-			ObservableCollection<ActiveAlarmModel> _lstActiveAlarm = new ObservableCollection<ActiveAlarmModel>
+			return new ObservableCollection<ActiveAlarmModel>
 			{
 				 new ActiveAlarmModel
 				 {
@@ -133,8 +133,6 @@ namespace BralaRa.ViewModels.SensorDetails.ThresholdAlarms
 					 Date = DateTime.Now.ToString("dd-MMM-yyyy hh:mm tt"),
 				 }
 			};
-
-			return _lstActiveAlarm;
 		}
 
 		private ObservableCollection<PastAlarmModel> GetAllPastAlarms()
