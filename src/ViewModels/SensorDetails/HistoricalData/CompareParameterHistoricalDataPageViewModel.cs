@@ -786,7 +786,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                 LoaderPageHandler.Instance.StartLoader();
                 TabularDataList = new List<DataSet>();
                 string selectedPlantId = await SecureStorage.GetAsync("Plantid");
-                long zz, xx;
+                long startTime, endTime;
                 // When the sensor was created inside the range, the first table page runs from the
                 // creation time to midnight after the creation day, not from the start day.
                 if (SelectedStartDate.Ticks < selectedSensorCreationDateTime.Ticks && selectedSensorCreationDateTime.Ticks < SelectedEndDate.Ticks)
@@ -795,17 +795,17 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                     var selectedSensorCreationEndDate = selctedSensorCreationDate.AddDays(1);
                     // ToEpochTime returns whole seconds; multiplying by 1000 gives the
                     // milliseconds the API takes.
-                    xx = selectedSensorCreationEndDate.ToEpochTime() * 1000;
-                    zz = selectedSensorCreationDateTime.ToEpochTime() * 1000;
+                    endTime = selectedSensorCreationEndDate.ToEpochTime() * 1000;
+                    startTime = selectedSensorCreationDateTime.ToEpochTime() * 1000;
                 }
                 else
                 {
                     // A one-day window from 00:00 to 23:59 of startDate.
                     var selectedSensorEndDate = startDate.AddMinutes(1439);
-                    xx = selectedSensorEndDate.ToUniversalTime().ToEpochTime() * 1000;
-                    zz = startDate.ToUniversalTime().ToEpochTime() * 1000;
+                    endTime = selectedSensorEndDate.ToUniversalTime().ToEpochTime() * 1000;
+                    startTime = startDate.ToUniversalTime().ToEpochTime() * 1000;
                 }
-                var selectedSensorTableData = await APIController.Instance.GetTableViewSingleSensorDataAsync(selectedPlantId, selectedSensor?.SensorModelName, selectedSensor?.SensorEquipmentIotId, zz, xx);
+                var selectedSensorTableData = await APIController.Instance.GetTableViewSingleSensorDataAsync(selectedPlantId, selectedSensor?.SensorModelName, selectedSensor?.SensorEquipmentIotId, startTime, endTime);
                 // AddSelectedSensorColumnToTableView is async void, but it only awaits in its
                 // no-data branch. When data exists, SelectedSensorTabularData is filled before
                 // this call returns.
@@ -822,21 +822,21 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
             {
                 TabularDataList = new List<DataSet>();
                 string selectedPlantId = await SecureStorage.GetAsync("Plantid");
-                long xx, zz;
+                long endTime, startTime;
                 if (SelectedStartDate.Ticks < comparableSensorCreationDateTime.Ticks && comparableSensorCreationDateTime.Ticks < SelectedEndDate.Ticks)
                 {
                     var comparableSensorCreationDate = comparableSensorCreationDateTime.Date;
                     var comparableSensorCreationEndDate = comparableSensorCreationDate.AddDays(1);
-                    xx = comparableSensorCreationEndDate.ToEpochTime() * 1000;
-                    zz = comparableSensorCreationDateTime.ToEpochTime() * 1000;
+                    endTime = comparableSensorCreationEndDate.ToEpochTime() * 1000;
+                    startTime = comparableSensorCreationDateTime.ToEpochTime() * 1000;
                 }
                 else
                 {
                     var comparableSensorEndDate = startDate.AddMinutes(1439);
-                    xx = comparableSensorEndDate.ToUniversalTime().ToEpochTime() * 1000;
-                    zz = startDate.ToUniversalTime().ToEpochTime() * 1000;
+                    endTime = comparableSensorEndDate.ToUniversalTime().ToEpochTime() * 1000;
+                    startTime = startDate.ToUniversalTime().ToEpochTime() * 1000;
                 }
-                var comparableSensorTableData = await APIController.Instance.GetTableViewSingleSensorDataAsync(selectedPlantId, comparableSensor.SensorModelName, comparableSensor.SensorEquipmentIotId, zz, xx);
+                var comparableSensorTableData = await APIController.Instance.GetTableViewSingleSensorDataAsync(selectedPlantId, comparableSensor.SensorModelName, comparableSensor.SensorEquipmentIotId, startTime, endTime);
                 AddComparableSensorColumnToTableView(comparableSensorTableData);
             }
             catch (Exception e)
