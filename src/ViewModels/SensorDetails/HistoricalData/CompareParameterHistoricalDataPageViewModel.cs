@@ -641,11 +641,11 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
         }
         async Task VerifySelectedSensorCreationTime(string selectedSensorEquipmentId)
         {
-            string selectedSubPlantId = await SecureStorage.GetAsync("sub");
+            string userId = await SecureStorage.GetAsync("sub");
             // Drops the first six characters of the stored "sub" value. A null value stays null; a
             // string shorter than six characters throws ArgumentOutOfRangeException.
-            selectedSubPlantId = selectedSubPlantId?.ToString().Substring(6);
-            SensorCreationDateResponse = await APIController.Instance.GetEquipmentCreationDate(selectedSensorEquipmentId, selectedSubPlantId);
+            userId = userId?.ToString().Substring(6);
+            SensorCreationDateResponse = await APIController.Instance.GetEquipmentCreationDate(selectedSensorEquipmentId, userId);
             selectedSensorCreationDateTime = SensorCreationDateResponse.CreateDate;
             // A sensor counts as valid when it was created before the range end (23:59 of the end
             // day). A sensor created inside the range stays valid, and its table fetch narrows the
@@ -661,9 +661,9 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
         }
         async Task VerifyComparableSensorCreationTime(string comparableSensorEquipmentId)
         {
-            string selectedSubPlantId = await SecureStorage.GetAsync("sub");
-            selectedSubPlantId = selectedSubPlantId?.ToString().Substring(6);
-            SensorCreationDateResponse = await APIController.Instance.GetEquipmentCreationDate(comparableSensorEquipmentId, selectedSubPlantId);
+            string userId = await SecureStorage.GetAsync("sub");
+            userId = userId?.ToString().Substring(6);
+            SensorCreationDateResponse = await APIController.Instance.GetEquipmentCreationDate(comparableSensorEquipmentId, userId);
             comparableSensorCreationDateTime = SensorCreationDateResponse.CreateDate;
             if (comparableSensorCreationDateTime.Ticks < SelectedEndDate.Ticks)
             {
@@ -916,7 +916,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                     // Walks from the last row down to row 0.
                     for (int i = dataPoints.Count - 1; i >= 0; i--)
                     {
-                        string temp = "";
+                        string mainValue = "";
                         if (!string.IsNullOrEmpty(dataPoints[i][0]))
                         {
                             if (!string.IsNullOrEmpty(dataPoints[i][1]))
@@ -925,22 +925,22 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                                 // becomes "23.45" and "-12.345" becomes "-12.3".
                                 if (dataPoints[i][1].Length > 5)
                                 {
-                                    temp = dataPoints[i][1].Substring(0, 5);
+                                    mainValue = dataPoints[i][1].Substring(0, 5);
                                 }
                                 else
                                 {
-                                    temp = dataPoints[i][1];
+                                    mainValue = dataPoints[i][1];
                                 }
                             }
-                            // temp is reset for each row, so a row with an empty value shows
+                            // mainValue is reset for each row, so a row with an empty value shows
                             // empty. Rows whose timestamp does not parse are dropped.
-                            if (long.TryParse(dataPoints[i][0], out long z))
+                            if (long.TryParse(dataPoints[i][0], out long timestamp))
                             {
                                 SelectedSensorTabularData.Add(
                                     new TableData
                                     {
-                                        epochTime = z,
-                                        SelectedComponentMainValue = temp,
+                                        epochTime = timestamp,
+                                        SelectedComponentMainValue = mainValue,
                                         ComparableComponentMainValue = null
                                     });
                             }
@@ -960,9 +960,9 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                 if(tabularDataComparableSensor != null)
                 {
                     ComparableSensorTabularData = new List<TableData>();
-                    List<List<string>> dataPoints2 = new List<List<string>>();
-                    dataPoints2 = tabularDataComparableSensor.Values;
-                    string temp1 = "";
+                    List<List<string>> dataPoints = new List<List<string>>();
+                    dataPoints = tabularDataComparableSensor.Values;
+                    string comparableValue = "";
                     var selectedComparableSensor = this.ComparableComponent.Split(',');
                     if (tabularDataComparableSensor.Headers != null)
                     {
@@ -1012,18 +1012,18 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                         {
                             if(!string.IsNullOrEmpty(tabularDataComparableSensor.Headers[2]) && tabularDataComparableSensor.Headers[2].Split(' ')[0].Trim().Equals(selectedComparableSensor[2].Trim()))
                             {
-                                for (int i = dataPoints2.Count - 1; i >= 0; i--)
+                                for (int i = dataPoints.Count - 1; i >= 0; i--)
                                     {
-                                        temp1 = "";
-                                        if (!string.IsNullOrEmpty(dataPoints2[i][0]) && !string.IsNullOrEmpty(dataPoints2[i][2]))
+                                        comparableValue = "";
+                                        if (!string.IsNullOrEmpty(dataPoints[i][0]) && !string.IsNullOrEmpty(dataPoints[i][2]))
                                         {
-                                            if (dataPoints2[i][2].Length > 5)
+                                            if (dataPoints[i][2].Length > 5)
                                             {
-                                                temp1 = dataPoints2[i][2].Substring(0, 5);
+                                                comparableValue = dataPoints[i][2].Substring(0, 5);
                                             }
                                             else
                                             {
-                                                temp1 = dataPoints2[i][2];
+                                                comparableValue = dataPoints[i][2];
                                             }
                                             // Converted only when the header unit differs from the
                                             // chosen unit. The value is cut to five characters
@@ -1035,25 +1035,25 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                                                 {
                                                     if (!tabularDataComparableSensor.Headers[2].Contains("°F"))
                                                     {
-                                                        temp1 = ((UnitConversionHandler.Instance.ConvertTemperature(float.Parse(temp1, CultureInfo.InvariantCulture.NumberFormat), UnitConversionHandler.TemperatureUnit.Fahrenheit))).ToString();
+                                                        comparableValue = ((UnitConversionHandler.Instance.ConvertTemperature(float.Parse(comparableValue, CultureInfo.InvariantCulture.NumberFormat), UnitConversionHandler.TemperatureUnit.Fahrenheit))).ToString();
                                                     }
                                                 }
                                                 else if (lastSelectedTempUnit.Equals("°C") && tabularDataComparableSensor.Headers[2].Contains("°F"))
                                                 {
-                                                    temp1 = ((UnitConversionHandler.Instance.ConvertTemperature(float.Parse(temp1, CultureInfo.InvariantCulture.NumberFormat), UnitConversionHandler.TemperatureUnit.Celsius))).ToString();
+                                                    comparableValue = ((UnitConversionHandler.Instance.ConvertTemperature(float.Parse(comparableValue, CultureInfo.InvariantCulture.NumberFormat), UnitConversionHandler.TemperatureUnit.Celsius))).ToString();
                                                 }
                                             }
                                         }
                                         // This add sits outside the emptiness check. A row with a
                                         // timestamp but an empty value therefore gets "".
-                                        if (long.TryParse(dataPoints2[i][0], out long z))
+                                        if (long.TryParse(dataPoints[i][0], out long timestamp))
                                         {
                                             ComparableSensorTabularData.Add(
                                                 new TableData
                                                 {
-                                                    epochTime = z,
+                                                    epochTime = timestamp,
                                                     SelectedComponentMainValue = null,
-                                                    ComparableComponentMainValue = temp1
+                                                    ComparableComponentMainValue = comparableValue
                                                 });
                                         }
                                     }
@@ -1062,27 +1062,27 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                             {
                                 // Main-value column used when the header does not match the chosen
                                 // parameter. No unit conversion is done on this path.
-                                for (int i = dataPoints2.Count - 1; i >= 0; i--)
+                                for (int i = dataPoints.Count - 1; i >= 0; i--)
                                 {
-                                    temp1 = "";
-                                    if (!string.IsNullOrEmpty(dataPoints2[i][0])  && !string.IsNullOrEmpty(dataPoints2[i][1]))
+                                    comparableValue = "";
+                                    if (!string.IsNullOrEmpty(dataPoints[i][0])  && !string.IsNullOrEmpty(dataPoints[i][1]))
                                     {
-                                        if(dataPoints2[i][1].Length > 5)
+                                        if(dataPoints[i][1].Length > 5)
                                         {
-                                            temp1 = dataPoints2[i][1].Substring(0,5);
+                                            comparableValue = dataPoints[i][1].Substring(0,5);
                                         }
                                         else{
-                                            temp1 = dataPoints2[i][1];
+                                            comparableValue = dataPoints[i][1];
                                         }
                                     }
-                                    if(long.TryParse(dataPoints2[i][0], out long z))
+                                    if(long.TryParse(dataPoints[i][0], out long timestamp))
                                     {
                                         ComparableSensorTabularData.Add(
                                             new TableData
                                             {
-                                                epochTime = z,
+                                                epochTime = timestamp,
                                                 SelectedComponentMainValue = null,
-                                                ComparableComponentMainValue = temp1
+                                                ComparableComponentMainValue = comparableValue
                                             });
                                     }
                                 }
@@ -1241,8 +1241,8 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                 var selectedSensorEndDate = endDate;
                 long endTime = selectedSensorEndDate.ToUniversalTime().ToEpochTime() * 1000;
                 long startTime = startDate.ToUniversalTime().ToEpochTime() * 1000;
-                var selectedGraphSensorData = await APIController.Instance.GetGraphViewSingleSensorDataAsync(selectedPlantId, interval, comparableSensor?.SensorModelName, comparableSensor.SensorEquipmentIotId, startTime, endTime);
-                AddSecondaryLineCurveToGraph(selectedGraphSensorData);
+                var comparableGraphSensorData = await APIController.Instance.GetGraphViewSingleSensorDataAsync(selectedPlantId, interval, comparableSensor?.SensorModelName, comparableSensor.SensorEquipmentIotId, startTime, endTime);
+                AddSecondaryLineCurveToGraph(comparableGraphSensorData);
             }
             catch (Exception e)
             {
