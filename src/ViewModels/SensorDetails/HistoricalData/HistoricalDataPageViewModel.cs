@@ -904,17 +904,15 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
             {
                 string plantId = await SecureStorage.GetAsync("Plantid");
                 // Reads the sensor from StorageContainer at call time, not from selectedSensor.
-                LiveDashboardUIBindingModel hold = StorageContainer.Instance.newliveValue;
+                LiveDashboardUIBindingModel currentSensor = StorageContainer.Instance.newliveValue;
 
-                // The names are crossed with their values: startDateTime holds the end of the
-                // range and endDateTime holds the start. With the argument order of the call
-                // below, the API receives the range start first and the end second. Both times are
+                // The API receives the range start first and the end second. Both times are
                 // converted to UTC, and the epoch value is multiplied by 1000 to give
                 // milliseconds.
-                long startDateTime = endDate.ToUniversalTime().ToEpochTime() * 1000;
-                long endDateTime = startDate.ToUniversalTime().ToEpochTime() * 1000;
-                var graphData = await APIController.Instance.GetGraphViewSingleSensorDataAsync(plantId, interval, hold?.SensorModelName,
-                    hold?.SensorEquipmentIotId, endDateTime, startDateTime);
+                long endDateTime = endDate.ToUniversalTime().ToEpochTime() * 1000;
+                long startDateTime = startDate.ToUniversalTime().ToEpochTime() * 1000;
+                var graphData = await APIController.Instance.GetGraphViewSingleSensorDataAsync(plantId, interval, currentSensor?.SensorModelName,
+                    currentSensor?.SensorEquipmentIotId, startDateTime, endDateTime);
                 AllGraphData = graphData;
 
                 if (AllGraphData != null)
@@ -1230,7 +1228,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                 var tableData = await APIController.Instance.GetTableViewSingleSensorDataAsync(plantId, selectedSensor?.SensorModelName, selectedSensor?.SensorEquipmentIotId, startDateTime, endDateTime);
                 AllTabularData = tableData;
 
-                var d = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+                var origin = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                 
                 if (AllTabularData != null)
                 {
@@ -1265,16 +1263,16 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                     }
 
                     List<List<string>> dataPoint = new List<List<string>>();
-                    string currentValue;
-                    string pressureValue;
+                    string measuredValue;
+                    string subValue;
                     if (AllTabularData.Values != null)
                     {
                         dataPoint = AllTabularData.Values;
                         for (int i = 0; i < dataPoint.Count; i++)
                         {
                             // Reset per row, so an empty cell shows empty.
-                            currentValue = string.Empty;
-                            pressureValue = string.Empty;
+                            measuredValue = string.Empty;
+                            subValue = string.Empty;
                             // Rows whose timestamp is the literal string "null" are skipped. Any
                             // other timestamp that is not a whole number throws out of the loop
                             // and the page fails.
@@ -1289,11 +1287,11 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                                         // "123.456" shows as "123.4" and "-12.3456" as "-12.3".
                                         if (dataPoint[i][1].Length > 5)
                                         {
-                                            currentValue = dataPoint[i][1].Substring(0, 5);
+                                            measuredValue = dataPoint[i][1].Substring(0, 5);
                                         }
                                         else
                                         {
-                                            currentValue = dataPoint[i][1];
+                                            measuredValue = dataPoint[i][1];
                                         }
                                     }
                                 }
@@ -1308,11 +1306,11 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                                     {
                                         if (dataPoint[i][2].Length > 5)
                                         {
-                                            pressureValue = dataPoint[i][2].Substring(0, 5);
+                                            subValue = dataPoint[i][2].Substring(0, 5);
                                         }
                                         else
                                         {
-                                            pressureValue = dataPoint[i][2];
+                                            subValue = dataPoint[i][2];
                                         }
 
                                         // Conversion applies to the already-cut text. It converts
@@ -1326,14 +1324,14 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                                             {
                                                 if (!AllTabularData.Headers[2].Contains("°F"))
                                                 {
-                                                    pressureValue = UnitConversionHandler.Instance.ConvertTemperature(float.Parse(pressureValue, CultureInfo.InvariantCulture.NumberFormat), UnitConversionHandler.TemperatureUnit.Fahrenheit).ToString();
+                                                    subValue = UnitConversionHandler.Instance.ConvertTemperature(float.Parse(subValue, CultureInfo.InvariantCulture.NumberFormat), UnitConversionHandler.TemperatureUnit.Fahrenheit).ToString();
                                                 }
                                             }
                                             else if (unitValue.Equals("°C"))
                                             {
                                                 if (AllTabularData.Headers[2].Contains("°F"))
                                                 {
-                                                    pressureValue = UnitConversionHandler.Instance.ConvertTemperature(float.Parse(pressureValue, CultureInfo.InvariantCulture.NumberFormat), UnitConversionHandler.TemperatureUnit.Celsius).ToString();
+                                                    subValue = UnitConversionHandler.Instance.ConvertTemperature(float.Parse(subValue, CultureInfo.InvariantCulture.NumberFormat), UnitConversionHandler.TemperatureUnit.Celsius).ToString();
                                                 }
                                             }
                                         }
@@ -1348,9 +1346,9 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                                 // must change together.
                                 AllTabularDataPoint.Add(new DataSet()
                                 {
-                                    Date = d.AddMilliseconds(longDate).ToLocalTime().ToString("dd-MMM-yyyy HH:mm:ss"),
-                                    MeasuredValue = currentValue,
-                                    SubValue = pressureValue
+                                    Date = origin.AddMilliseconds(longDate).ToLocalTime().ToString("dd-MMM-yyyy HH:mm:ss"),
+                                    MeasuredValue = measuredValue,
+                                    SubValue = subValue
                                 });
                             }
                         }
@@ -1362,8 +1360,8 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
 
                     // Reached only when Values is null. An empty Values list takes the branch
                     // above and shows an empty page without this alert.
-                    string dataService = "Sensor " + selectedSensor.SensorName+" "+GlobalUtils.Instance.TranslateKeyText("sensorModule.HistoricalData.NoDataFoundMessage", GlobalVariables.LanguageResourceIds.SENSORMODULE) + TabularViewSelectedDate.Date.ToString("dd-MMM-yyyy");
-                    await DisplayAlert(GlobalUtils.Instance.TranslateKeyText("Misc.Alert", GlobalVariables.LanguageResourceIds.DASHBOARDMODULE), dataService, GlobalUtils.Instance.TranslateKeyText("Misc.Ok", GlobalVariables.LanguageResourceIds.DASHBOARDMODULE));
+                    string noDataMessage = "Sensor " + selectedSensor.SensorName+" "+GlobalUtils.Instance.TranslateKeyText("sensorModule.HistoricalData.NoDataFoundMessage", GlobalVariables.LanguageResourceIds.SENSORMODULE) + TabularViewSelectedDate.Date.ToString("dd-MMM-yyyy");
+                    await DisplayAlert(GlobalUtils.Instance.TranslateKeyText("Misc.Alert", GlobalVariables.LanguageResourceIds.DASHBOARDMODULE), noDataMessage, GlobalUtils.Instance.TranslateKeyText("Misc.Ok", GlobalVariables.LanguageResourceIds.DASHBOARDMODULE));
                     AllDataPoints = new ObservableCollection<DataSet>();
                     LoadFirstTimeInitialTabularViewRecords(AllDataPoints.ToList());
                     ToggleButtons();
@@ -1391,9 +1389,9 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
         /// </summary>
         private async Task VerifySensorCreationTime(string equipmentId)
         {
-            var email = await SecureStorage.GetAsync("sub");
-            email = email?.ToString()?.Substring(6);
-            SensorCreationDateResponse = await APIController.Instance.GetEquipmentCreationDate(equipmentId, email);
+            var userId = await SecureStorage.GetAsync("sub");
+            userId = userId?.ToString()?.Substring(6);
+            SensorCreationDateResponse = await APIController.Instance.GetEquipmentCreationDate(equipmentId, userId);
             SensorCreationDateTime = SensorCreationDateResponse.CreateDate;
             if (SensorCreationDateTime.Ticks < SelectedEndDate.Ticks)
             {
@@ -1465,7 +1463,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
 
                 AllTabularData = tableData;
 
-                DateTime day = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+                DateTime origin = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                 if (AllTabularData != null)
                 {
                     if (AllTabularData.Headers[1] != null)
@@ -1563,7 +1561,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
 
                                 AllTabularDataPoint.Add(new DataSet()
                                 {
-                                    Date = day.AddMilliseconds(longDate).ToLocalTime().ToString("dd-MMM-yyyy HH:mm:ss"),
+                                    Date = origin.AddMilliseconds(longDate).ToLocalTime().ToString("dd-MMM-yyyy HH:mm:ss"),
                                     MeasuredValue = measuredValue,
                                     SubValue = subValue
                                 });
@@ -1574,8 +1572,8 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                         ToggleButtons();
                         return;
                     }
-                    string dataService = "Sensor " +selectedSensor.SensorName+" "+GlobalUtils.Instance.TranslateKeyText("sensorModule.HistoricalData.NoDataFoundMessage", GlobalVariables.LanguageResourceIds.SENSORMODULE) + TabularViewSelectedDate.Date.ToString("dd-MMM-yyyy");
-                    await DisplayAlert(GlobalUtils.Instance.TranslateKeyText("Misc.Alert", GlobalVariables.LanguageResourceIds.DASHBOARDMODULE), dataService, GlobalUtils.Instance.TranslateKeyText("Misc.Ok", GlobalVariables.LanguageResourceIds.DASHBOARDMODULE));
+                    string noDataMessage = "Sensor " +selectedSensor.SensorName+" "+GlobalUtils.Instance.TranslateKeyText("sensorModule.HistoricalData.NoDataFoundMessage", GlobalVariables.LanguageResourceIds.SENSORMODULE) + TabularViewSelectedDate.Date.ToString("dd-MMM-yyyy");
+                    await DisplayAlert(GlobalUtils.Instance.TranslateKeyText("Misc.Alert", GlobalVariables.LanguageResourceIds.DASHBOARDMODULE), noDataMessage, GlobalUtils.Instance.TranslateKeyText("Misc.Ok", GlobalVariables.LanguageResourceIds.DASHBOARDMODULE));
                     AllDataPoints = new ObservableCollection<DataSet>();
                     LoadFirstTimeInitialTabularViewRecords(AllDataPoints.ToList());
                     ToggleButtons();
