@@ -1217,14 +1217,12 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
             {
                 GraphPrimaryLineSeriesDataSource = new List<Item>();
                 string selectedPlantId = await SecureStorage.GetAsync("Plantid");
-                var selectedSensorEndDate = endDate;
                 // The graph covers the whole range in one request, from the start at 00:00 to the
                 // end at 23:59.
-                long endTime = selectedSensorEndDate.ToUniversalTime().ToEpochTime() * 1000;
+                long endTime = endDate.ToUniversalTime().ToEpochTime() * 1000;
                 long startTime = startDate.ToUniversalTime().ToEpochTime() * 1000;
-                var selectedGraphSensorData = await APIController.Instance.GetGraphViewSingleSensorDataAsync(selectedPlantId, interval, selectedSensor?.SensorModelName, selectedSensor?.SensorEquipmentIotId, startTime, endTime);
                 // AllGraphData only ever holds the selected sensor's response.
-                AllGraphData = selectedGraphSensorData;
+                AllGraphData = await APIController.Instance.GetGraphViewSingleSensorDataAsync(selectedPlantId, interval, selectedSensor?.SensorModelName, selectedSensor?.SensorEquipmentIotId, startTime, endTime);
                 AddPrimaryLineCurveToGraph(AllGraphData);
             }
             catch (Exception e)
@@ -1238,8 +1236,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
             {
                 GraphSecondaryLineSeriesDataSource = new List<SecondaryItem>();
                 string selectedPlantId = await SecureStorage.GetAsync("Plantid");
-                var selectedSensorEndDate = endDate;
-                long endTime = selectedSensorEndDate.ToUniversalTime().ToEpochTime() * 1000;
+                long endTime = endDate.ToUniversalTime().ToEpochTime() * 1000;
                 long startTime = startDate.ToUniversalTime().ToEpochTime() * 1000;
                 var comparableGraphSensorData = await APIController.Instance.GetGraphViewSingleSensorDataAsync(selectedPlantId, interval, comparableSensor?.SensorModelName, comparableSensor.SensorEquipmentIotId, startTime, endTime);
                 AddSecondaryLineCurveToGraph(comparableGraphSensorData);
@@ -1407,8 +1404,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
         }
         void AddXAxisToGraph(PlotModel paramDetailPlotModel)
         {
-            ElementCollection<Axis> paramDetailPlotModelAxes = paramDetailPlotModel.Axes;
-            paramDetailPlotModelAxes.Add(new DateTimeAxis
+            paramDetailPlotModel.Axes.Add(new DateTimeAxis
             {
                 Position = AxisPosition.Bottom,
                 Title = "",
@@ -1424,8 +1420,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
         }
         void AddPrimaryYaxisToGraph(PlotModel paramDetailPlotModel)
         {
-            var multipleAxesPlotModelAxes = paramDetailPlotModel.Axes;
-            multipleAxesPlotModelAxes.Add(new LinearAxis
+            paramDetailPlotModel.Axes.Add(new LinearAxis
             {
                 Title = SelectedComponent,
                 IsPanEnabled = true,
@@ -1444,8 +1439,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
         /// </summary>
         void AddSecondaryYaxisToGraph(PlotModel paramDetailPlotModel)
         {
-            var multipleAxesPlotModelAxes = paramDetailPlotModel.Axes;
-            multipleAxesPlotModelAxes.Add(new LinearAxis
+            paramDetailPlotModel.Axes.Add(new LinearAxis
             {
                 Title = ComparableParameter,
                 Key = ComparableParameter,

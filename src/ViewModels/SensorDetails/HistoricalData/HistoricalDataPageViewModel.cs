@@ -911,9 +911,8 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                 // milliseconds.
                 long endDateTime = endDate.ToUniversalTime().ToEpochTime() * 1000;
                 long startDateTime = startDate.ToUniversalTime().ToEpochTime() * 1000;
-                var graphData = await APIController.Instance.GetGraphViewSingleSensorDataAsync(plantId, interval, currentSensor?.SensorModelName,
+                AllGraphData = await APIController.Instance.GetGraphViewSingleSensorDataAsync(plantId, interval, currentSensor?.SensorModelName,
                     currentSensor?.SensorEquipmentIotId, startDateTime, endDateTime);
-                AllGraphData = graphData;
 
                 if (AllGraphData != null)
                 {
@@ -1105,8 +1104,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
         private void AddYaxisToGraph(PlotModel paramDetailPlotModel)
         {
 
-            var yAxis = paramDetailPlotModel.Axes;
-            yAxis.Add(new LinearAxis
+            paramDetailPlotModel.Axes.Add(new LinearAxis
             {
                 Title = ParameterName,
                 IsPanEnabled = true,
@@ -1126,9 +1124,8 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
         /// <param name="paramDetailPlotModel"></param>
         private void AddXAxisToGraph(PlotModel paramDetailPlotModel)
         {
-            var xAxis = paramDetailPlotModel.Axes;
             // Zero padding makes the X axis end exactly at the first and last points.
-            xAxis.Add(
+            paramDetailPlotModel.Axes.Add(
                      new DateTimeAxis
                      {
                          Position = AxisPosition.Bottom,
@@ -1225,8 +1222,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                     startDateTime = startDate.ToUniversalTime().ToEpochTime() * 1000;
                 }
 
-                var tableData = await APIController.Instance.GetTableViewSingleSensorDataAsync(plantId, selectedSensor?.SensorModelName, selectedSensor?.SensorEquipmentIotId, startDateTime, endDateTime);
-                AllTabularData = tableData;
+                AllTabularData = await APIController.Instance.GetTableViewSingleSensorDataAsync(plantId, selectedSensor?.SensorModelName, selectedSensor?.SensorEquipmentIotId, startDateTime, endDateTime);
 
                 var origin = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                 
@@ -1459,9 +1455,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
                 long endDateTime = endDate.ToUniversalTime().ToEpochTime() * 1000;
                 long startDateTime = startDate.ToUniversalTime().ToEpochTime() * 1000;
                 //epochs are calculated for UTC time.
-                var tableData = await APIController.Instance.GetTableViewSingleSensorDataAsync(plantId, selectedSensor?.SensorModelName, selectedSensor?.SensorEquipmentIotId, startDateTime, endDateTime);
-
-                AllTabularData = tableData;
+                AllTabularData = await APIController.Instance.GetTableViewSingleSensorDataAsync(plantId, selectedSensor?.SensorModelName, selectedSensor?.SensorEquipmentIotId, startDateTime, endDateTime);
 
                 DateTime origin = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                 if (AllTabularData != null)
