@@ -439,9 +439,9 @@ namespace BralaRa.ViewModels.SensorDetails.LogBookData
                         var sensorIOTId = StorageContainer.Instance.newliveValue.SensorEquipmentIotId;
                         LoaderPageHandler.Instance.StartLoader(GlobalUtils.Instance.TranslateKeyText("Misc.Loader.LoadingText", GlobalVariables.LanguageResourceIds.DASHBOARDMODULE), null, "");
                         IsMakingAPICall = true;
-                        var temp = new List<EachLogbook>(await BralaRa.Services.APIController.Instance.GetAllSensorLevelLogBookAsync(plantid, sensorIOTId, startTime.ToString(), endTime.ToString()));
+                        var fetchedLogbooks = new List<EachLogbook>(await BralaRa.Services.APIController.Instance.GetAllSensorLevelLogBookAsync(plantid, sensorIOTId, startTime.ToString(), endTime.ToString()));
 
-                        AllLogBookList = new ObservableCollection<EachLogbook>(temp);
+                        AllLogBookList = new ObservableCollection<EachLogbook>(fetchedLogbooks);
                         IsMakingAPICall = false;
                         if (AllLogBookList != null && AllLogBookList.Count > 0)
                         {
@@ -520,18 +520,18 @@ namespace BralaRa.ViewModels.SensorDetails.LogBookData
                     // example, prefix P gives keys "P.title" and "P.description". A code shorter
                     // than five characters throws ArgumentOutOfRangeException, and the catch below
                     // then skips the remaining items.
-                    string Title1 = logbook.ErrorCode.Substring(0, 5);
+                    string resourceKeyPrefix = logbook.ErrorCode.Substring(0, 5);
                     string Description = string.Empty;
-                    var Description1 = GlobalUtils.Instance.TranslateKeyDescriptionForLogbook(Title1 + ".description", GlobalVariables.LanguageResourceIds.LOGBOOKCODES);
-                    if (!String.IsNullOrEmpty(Description1))
+                    var descriptionJson = GlobalUtils.Instance.TranslateKeyDescriptionForLogbook(resourceKeyPrefix + ".description", GlobalVariables.LanguageResourceIds.LOGBOOKCODES);
+                    if (!String.IsNullOrEmpty(descriptionJson))
                     {
                         // The description resource holds a JSON array of strings. Each entry is
                         // followed by a newline, so ["a","b"] gives "a\nb\n". An array whose first
                         // entry is empty yields an empty description.
-                        var description2 = JsonConvert.DeserializeObject<List<String>>(Description1);
-                        if (description2.Count > 0 && description2[0] != "")
+                        var descriptionLines = JsonConvert.DeserializeObject<List<String>>(descriptionJson);
+                        if (descriptionLines.Count > 0 && descriptionLines[0] != "")
                         {
-                            foreach (var desc in description2)
+                            foreach (var desc in descriptionLines)
                             {
                                 Description = Description + desc + "\n";
                             }
@@ -541,8 +541,8 @@ namespace BralaRa.ViewModels.SensorDetails.LogBookData
                     // EpochTime is milliseconds since the Unix epoch in UTC, converted to local
                     // time for display. For example, 86,400,000 is one day after the epoch, in
                     // UTC.
-                    var first = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(logbook.EpochTime);
-                    first = first.ToLocalTime();
+                    var entryTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(logbook.EpochTime);
+                    entryTime = entryTime.ToLocalTime();
                     string logbookTypeWithErrorCode = string.Empty;
                     string sensorDetail = string.Empty;
                     // The type is matched case-insensitively, and a null Type throws. Non-system
@@ -571,9 +571,9 @@ namespace BralaRa.ViewModels.SensorDetails.LogBookData
 
                     {
                         LogBookId = logbook.LogbookId,
-                        LogBookTitle = GlobalUtils.Instance.TranslateKeyTitleForLogbook(Title1 + ".title", GlobalVariables.LanguageResourceIds.LOGBOOKCODES),
+                        LogBookTitle = GlobalUtils.Instance.TranslateKeyTitleForLogbook(resourceKeyPrefix + ".title", GlobalVariables.LanguageResourceIds.LOGBOOKCODES),
                         LogBookDescription = Description,
-                        LogBookDateTime = first.ToString("dd-MMM-yyyy hh:mm tt"),
+                        LogBookDateTime = entryTime.ToString("dd-MMM-yyyy hh:mm tt"),
                         ControllerName = logbook.ControllerName,
                         LogbookTypeWithErrorCode = logbookTypeWithErrorCode,
                         SensorDetails = sensorDetail
@@ -586,8 +586,7 @@ namespace BralaRa.ViewModels.SensorDetails.LogBookData
                 // After a successful week the window moves back by one week. A window of days 7–0
                 // before now becomes days 14–7.
                 DateTimeEndDate = DateTimeStartDate;
-                var date = DateTimeStartDate;
-                DateTimeStartDate = date.AddDays(-7);
+                DateTimeStartDate = DateTimeStartDate.AddDays(-7);
                 
                 // IsConverting is cleared before the iOS check so that the load-more guard lets
                 // the follow-up call through.
