@@ -287,7 +287,7 @@ namespace BralaRa.ViewModels.Menu.Settings
                 {
                     // Drops the first six characters of the stored "sub" value. The remainder is
                     // the user id for the load and for saving.
-                    xCloudUserId = xCloudUserId?.ToString().Substring(6);
+                    xCloudUserId = xCloudUserId?.Substring(6);
 
                     await FetchUserContactDetails(xCloudUserId);
                     // Categories are always the fixed local list; nothing is read from the backend

@@ -105,7 +105,7 @@ namespace BralaRa.ViewModels.Menu.UserProfile
                 string xCloudUserId = await SecureStorage.GetAsync("sub");
                 // Drops the first six characters of the stored "sub" value ("auth0|"), as the
                 // edit page does.
-                xCloudUserId = xCloudUserId?.ToString().Substring(6);
+                xCloudUserId = xCloudUserId?.Substring(6);
 
                 UserProfileModel userProfile = null;
                 if (!string.IsNullOrEmpty(xcloudCustomerId) && !string.IsNullOrEmpty(xCloudUserId))

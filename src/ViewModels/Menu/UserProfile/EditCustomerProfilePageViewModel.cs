@@ -223,7 +223,7 @@ namespace BralaRa.ViewModels.Menu.UserProfile
                 string xCloudUserId = await SecureStorage.GetAsync("sub");
                 // Drops the first six characters of the stored "sub" value, and the remainder is
                 // the user id sent to the API.
-                xCloudUserId = xCloudUserId?.ToString().Substring(6);
+                xCloudUserId = xCloudUserId?.Substring(6);
 
                 // Without both ids nothing is sent, and a generic error is shown instead.
                 if (!string.IsNullOrEmpty(xcloudCustomerId) && !string.IsNullOrEmpty(xCloudUserId))
@@ -335,7 +335,7 @@ namespace BralaRa.ViewModels.Menu.UserProfile
                 LoaderPageHandler.Instance.StartLoader("");
                 string xcloudCustomerId = await SecureStorage.GetAsync("XCloudCustomerId");
                 string xCloudUserId = await SecureStorage.GetAsync("sub");
-                xCloudUserId = xCloudUserId?.ToString().Substring(6);
+                xCloudUserId = xCloudUserId?.Substring(6);
 
                 if (!string.IsNullOrEmpty(xcloudCustomerId) && !string.IsNullOrEmpty(xCloudUserId))
                 {

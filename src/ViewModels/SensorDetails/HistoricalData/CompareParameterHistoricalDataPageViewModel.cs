@@ -644,7 +644,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
             string userId = await SecureStorage.GetAsync("sub");
             // Drops the first six characters of the stored "sub" value. A null value stays null; a
             // string shorter than six characters throws ArgumentOutOfRangeException.
-            userId = userId?.ToString().Substring(6);
+            userId = userId?.Substring(6);
             SensorCreationDateResponse = await APIController.Instance.GetEquipmentCreationDate(selectedSensorEquipmentId, userId);
             selectedSensorCreationDateTime = SensorCreationDateResponse.CreateDate;
             // A sensor counts as valid when it was created before the range end (23:59 of the end
@@ -662,7 +662,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
         async Task VerifyComparableSensorCreationTime(string comparableSensorEquipmentId)
         {
             string userId = await SecureStorage.GetAsync("sub");
-            userId = userId?.ToString().Substring(6);
+            userId = userId?.Substring(6);
             SensorCreationDateResponse = await APIController.Instance.GetEquipmentCreationDate(comparableSensorEquipmentId, userId);
             comparableSensorCreationDateTime = SensorCreationDateResponse.CreateDate;
             if (comparableSensorCreationDateTime.Ticks < SelectedEndDate.Ticks)

@@ -1386,7 +1386,7 @@ namespace BralaRa.ViewModels.SensorDetails.HistoricalData
         private async Task VerifySensorCreationTime(string equipmentId)
         {
             var userId = await SecureStorage.GetAsync("sub");
-            userId = userId?.ToString()?.Substring(6);
+            userId = userId?.Substring(6);
             SensorCreationDateResponse = await APIController.Instance.GetEquipmentCreationDate(equipmentId, userId);
             SensorCreationDateTime = SensorCreationDateResponse.CreateDate;
             if (SensorCreationDateTime.Ticks < SelectedEndDate.Ticks)

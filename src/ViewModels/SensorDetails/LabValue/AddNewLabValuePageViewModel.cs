@@ -417,7 +417,7 @@ namespace BralaRa.ViewModels.SensorDetails.LabValue
                 // The first six characters of the stored subject are dropped; a ten-character
                 // value leaves the last four. A value shorter than six characters throws and is
                 // reported through RaiseException.
-                userSubject = userSubject?.ToString().Substring(6);
+                userSubject = userSubject?.Substring(6);
                 LabValueTimeStampDateOffset = SetLabValueTimeStamp();
                 var labValueDetails = new EachLabValue
                 {

@@ -314,7 +314,7 @@ namespace BralaRa.ViewModels.SensorDetails.Reminders
             // A stored value shorter than six characters makes Substring throw. This method is
             // async void, so that exception is not caught by the constructor.
             var userIdIfExists = await SecureStorage.GetAsync("sub");
-            userIdIfExists = userIdIfExists != null ? userIdIfExists.ToString().Substring(6) : null;
+            userIdIfExists = userIdIfExists != null ? userIdIfExists.Substring(6) : null;
             if (userIdIfExists != null)
             {
                 UserID = userIdIfExists;
